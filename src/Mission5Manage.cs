@@ -1,0 +1,573 @@
+using Holoville.HOTween;
+using SWS;
+using System;
+using System.Collections;
+using UnityEngine;
+
+public class Mission5Manage : MonoBehaviour
+{
+    public GameObject boss;
+    public GameObject[] guardmans;
+    public GameObject[] bloodeffect;
+    public Transform[] guardsmansfirstpos;
+    private string[] guardnames;
+    private bool[] guardmansDeadState;
+    private bool[] guardmansAliveState;
+    public UISprite alarm;
+    public UILabel Utime;
+    private float leftmissiontime;
+    public bool actionStarted;
+    public UnityEngine.Object bossguiscript;
+    private float curtime;
+    private bool deadflag1;
+    private bool deadflag2;
+    public GameObject actioncar;
+    public GameObject exhibitoncamera;
+    public GameObject MissionBriefUI;
+    public GameObject player;
+    private float currenttime;
+    private bool flag;
+    private bool notupdate;
+    public GameObject levelClear;
+    public GameObject levelFail;
+    public UILabel appendixfail;
+    public UILabel appendixsuccess;
+    public GameObject[] disappear;
+    public GameObject levelui;
+    public GameObject topButtons;
+    public UILabel UILeftEnemy;
+    public UILabel UILeftBullet;
+    public GameObject myfriend;
+    public GameObject pausepanel;
+    private bool pausestate;
+    public GameObject pausebutton;
+    public GameObject actioncamera;
+    public GameObject[] arrows;
+    public PathManager[] solpaths;
+    public GameObject alarmObject;
+
+    public Mission5Manage()
+    {
+    }
+
+    private void Start()
+    {
+        int length;
+        int i;
+        length = this.guardmans.Length;
+        this.guardmansAliveState = new bool[length];
+        this.guardmansDeadState = new bool[length];
+        this.guardnames = new string[length];
+        for (i = 0; i < this.guardmans.Length; i++)
+        {
+            // Guards are identified by their parent's name, because DeadResult receives only a
+            // name; every guard needs a parent transform.
+            this.guardnames[i] = this.guardmans[i].transform.parent.name;
+            this.guardmansAliveState[i] = true;
+            this.guardmansDeadState[i] = false;
+        }
+        // Defaults are one enemy and two bullets; only SixthStage and SeventhStage override them,
+        // so other stages keep these values.
+        GlobalInfo.MainGameInfo.LeftEnemy = 1;
+        GlobalInfo.MainGameInfo.LeftBullet = 2;
+        if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.SixthStage)
+        {
+            GlobalInfo.MainGameInfo.LeftEnemy = 3;
+            GlobalInfo.MainGameInfo.LeftBullet = 3;
+        }
+        if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.SeventhStage)
+        {
+            GlobalInfo.MainGameInfo.LeftEnemy = 4;
+            GlobalInfo.MainGameInfo.LeftBullet = 4;
+        }
+        // Every stage gets the same 50 second limit, counted only after the alarm triggers the
+        // action.
+        GlobalInfo.MainGameInfo.missiontime = 50f;
+        GlobalInfo.MainGameInfo.missionend = false;
+        this.leftmissiontime = GlobalInfo.MainGameInfo.missiontime;
+        // Set here but never read in this class.
+        this.curtime = Time.time;
+    }
+
+    public void EnableAIFSMS()
+    {
+        PlayMakerFSM playMakerFSM;
+        int i;
+        for (i = 0; i < this.guardmans.Length; i++)
+        {
+            playMakerFSM = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.guardmans[i].transform.parent.gameObject, "AIFSM");
+            playMakerFSM.enabled = true;
+        }
+    }
+
+    /// <summary>
+    /// Guarded by actionStarted so the alarm and the guards' "SetActionStart" event fire once,
+    /// whether triggered by the alarm bar, by FifthStage start, or by other callers.
+    /// </summary>
+    public void AIactionStart()
+    {
+        PlayMakerFSM playMakerFSM;
+        int i;
+        if (this.actionStarted)
+        {
+            return;
+        }
+        this.actionStarted = true;
+       
+        this.alarmObject.SetActive(true);
+        for (i = 0; i < this.guardmans.Length; i++)
+        {
+            playMakerFSM = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.guardmans[i].transform.parent.gameObject, "AIFSM");
+            playMakerFSM.SendEvent("SetActionStart");
+        }
+        // Hides the alarm bar's parent once the alarm has fired; Update stops filling it because
+        // actionStarted is now true.
+        this.alarm.transform.parent.gameObject.SetActive(false);
+    }
+
+    public void playbuttonrelease()
+    {
+        AudioSource component;
+        component = base.GetComponent<AudioSource>();
+        component.enabled = GlobalInfo.MainGameInfo.musicFlag;
+        this.exhibitoncamera.SetActive(false);
+        this.MissionBriefUI.SetActive(false);
+        this.player.SetActive(true);
+        this.boss.transform.parent.gameObject.SetActive(false);
+        this.EnableAIFSMS();
+        this.levelui.SetActive(true);
+        this.pausebutton.SetActive(true);
+        // FifthStage skips the alarm build-up and puts guards straight into action.
+        if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.FifthStage)
+        {
+            this.AIactionStart();
+        }
+        this.flag = true;
+    }
+
+    public void DeadResult(GlobalInfo.DeadEnemyResult res)
+    {
+        int i;
+        // Kills reported after the count reaches 0 are ignored, so LeftEnemy never goes negative.
+        if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
+        {
+            return;
+        }
+        string str = res.name;
+        // On SixthStage, the arrows appear when the first guard in the array dies, whether or not
+        // the shot is recorded.
+        if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.SixthStage &&
+            res.name == this.guardnames[0])
+        {
+            for (i = 0; i < this.arrows.Length; i++)
+            {
+                this.arrows[i].SetActive(true);
+            }
+        }
+        bool state = res.shootstate;
+        int c;
+        // Only the first guard whose parent name matches is counted; guards sharing a parent name
+        // would leave later entries alive and LeftEnemy too high.
+        for (c = 0; c < this.guardmans.Length; c++)
+        {
+            if (str == this.guardnames[c])
+            {
+                this.guardmansDeadState[c] = state;
+                this.guardmansAliveState[c] = false;
+                GlobalInfo.MainGameInfo.LeftEnemy--;
+                break;
+            }
+        }
+        // The boss is matched by root name, not parent name, and ends the mission with outcome 1
+        // regardless of how many guards remain.
+        if (str == this.boss.transform.root.name)
+        {
+            this.processGame(1);
+        }
+        this.UILeftEnemy.text = GlobalInfo.MainGameInfo.LeftEnemy.ToString();
+        return;
+    }
+
+    public void Update()
+    {
+        int num;
+        int i;
+        bool flag1;
+        if (this.notupdate)
+        {
+            return;
+        }
+        if (this.player.activeSelf)
+        {
+            if (!this.actionStarted)
+            {
+                UISprite fillAmount = this.alarm;
+                // The bar fills at 0.1 per second, so the alarm fires 10 seconds after the player
+                // becomes active unless something triggers it first.
+                fillAmount.fillAmount += Time.deltaTime * 0.1f;
+                if (this.alarm.fillAmount >= 1f)
+                {
+                    Handheld.Vibrate();
+                    this.AIactionStart();
+                }
+            }
+            else
+            {
+                // The label shows the truncated seconds left before this frame's subtraction, e.g.
+                // 49.7 shows "49".
+                num = (int)this.leftmissiontime;
+                this.Utime.text = num.ToString();
+                this.leftmissiontime = this.leftmissiontime - Time.deltaTime;
+                if (this.leftmissiontime <= 0f)
+                {
+                    this.processGame(8);
+                    // Stops all further Update work, including the win checks, once time runs out.
+                    this.notupdate = true;
+                }
+            }
+        }
+        // Runs every frame once LeftEnemy hits 0; repeated processGame calls are absorbed by the
+        // missionend guard, not by notupdate, which is left false here.
+        if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
+        {
+            flag1 = true;
+            for (i = 0; i < this.guardmans.Length; i++)
+            {
+                // All-headshot win needs every guard's recorded shootstate true; a single guard
+                // killed without it turns LeftEnemy reaching 0 into outcome 7 instead of 6.
+                flag1 = flag1 & this.guardmansDeadState[i];
+            }
+            if (flag1)
+            {
+                this.processGame(6);
+            }
+            else
+            {
+                this.processGame(7);
+            }
+            this.notupdate = false;
+        }
+        return;
+    }
+
+    public void FinishCommand(GameObject terror)
+    {
+        int curcommandNO;
+        int curpathNO;
+        int num1;
+        GlobalInfo.AICommand aICommand;
+        curcommandNO = terror.GetComponent<TerrorBehaviour>().getCurcommandNO();
+        curpathNO = terror.GetComponent<TerrorBehaviour>().getCurpathNO();
+        int num3 = 0;
+
+        // Chosen up front; used only on the branch for follow-up commands after the first one.
+        num1 = UnityEngine.Random.Range(0, 2);
+
+        // A guard finishing its first command (number 0) is sent randomly onto path 0 or path 1 as
+        // command 1, then the method returns.
+        if (curcommandNO == 0)
+        {
+            num3 = UnityEngine.Random.Range(0, 2);
+            if (num3 == 0)
+            {
+                aICommand = new GlobalInfo.AICommand();
+                aICommand.pathType = 1;
+                aICommand.commandNo = 1;
+                aICommand.pathNo = 0;
+
+            }
+            else
+            {
+                aICommand = new GlobalInfo.AICommand();
+                aICommand.pathType = 1;
+                aICommand.commandNo = 1;
+                aICommand.pathNo = 1;
+            }
+            terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
+        }
+        else
+        {
+            aICommand = new GlobalInfo.AICommand();
+            // The new command starts from default values, so this makes commandNo 1 rather than
+            // advancing the guard's current number.
+            aICommand.commandNo++;
+        }
+        if (curcommandNO == 0)
+        {
+            return;
+        }
+        // Picks a value from 0 to 3 different from the current path; the result is not used by the
+        // switch below.
+        do
+        {
+            num3 = UnityEngine.Random.Range(0, 4);
+        }
+        while (curpathNO == num3);
+        // Next path depends on the current path plus the coin flip num1: paths 0 and 1 go to 2 or
+        // 0, path 2 to 3 or 0, path 3 to 2 or 1. Any other path sends no command.
+        switch (curpathNO)
+        {
+            case 0:
+                if (num1 == 0)
+                {
+                    aICommand.pathType = 1;
+                    aICommand.pathNo = 2;
+                }
+                else
+                {
+                    aICommand.pathType = 1;
+                    aICommand.pathNo = 0;
+                }
+                terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
+                break;
+            case 1:
+                if (num1 == 0)
+                {
+                    aICommand.pathType = 1;
+                    aICommand.pathNo = 2;
+                }
+                else
+                {
+                    aICommand.pathType = 1;
+                    aICommand.pathNo = 0;
+                }
+                terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
+                break;
+            case 2:
+                if (num1 == 0)
+                {
+                    aICommand.pathType = 1;
+                    aICommand.pathNo = 3;
+                }
+                else
+                {
+                    aICommand.pathType = 1;
+                    aICommand.pathNo = 0;
+                }
+                terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
+                break;
+            case 3:
+                if (num1 == 0)
+                {
+                    aICommand.pathType = 1;
+                    aICommand.pathNo = 2;
+                }
+                else
+                {
+                    aICommand.pathType = 1;
+                    aICommand.pathNo = 1;
+                }
+                terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Waits 1.5 seconds so a last bullet still in flight can register its kill before running out
+    /// of ammo is declared a failure.
+    /// </summary>
+    private IEnumerator LeftBulletProcessGame()
+    {
+        yield return new WaitForSeconds(1.5f);
+        if (GlobalInfo.MainGameInfo.LeftBullet == 0 && GlobalInfo.MainGameInfo.LeftEnemy != 0)
+        {
+            this.processGame(9);
+            this.notupdate = false;
+        }
+    }
+
+    /// <summary>
+    /// msendstate is cast to MissionEndState; the numbers passed elsewhere in this class (1, 6, 7,
+    /// 8, 9) must stay aligned with that enum's order.
+    /// </summary>
+    public void processGame(int msendstate)
+    {
+        GlobalInfo.MissionEndState state;
+        string str;
+        int c;
+        int d;
+        int e;
+        int g;
+        // Only the first outcome counts; every later call returns here, so the end screen and
+        // saved progress are set once.
+        if (GlobalInfo.MainGameInfo.missionend)
+        {
+            return;
+        }
+        state = (GlobalInfo.MissionEndState)msendstate;
+        // Player controls, gun and boss AI are frozen before any outcome-specific handling.
+        this.player.GetComponent<FPSInputController>().enabled = false;
+        this.player.GetComponent<TouchController>().enabled = false;
+        this.player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false);
+        this.boss.GetComponent<BossBehaviour>().enabled = false;
+        this.player.GetComponent<FPSController>().enabled = false;
+        alarmObject.SetActive(false);
+        str = string.Empty;
+        if (this.player)
+        {
+            this.player.GetComponent<FPSInputController>().enabled = false;
+            this.player.GetComponent<TouchController>().enabled = false;
+            this.player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false);
+        }
+        switch (state)
+        {
+            case GlobalInfo.MissionEndState.fail_NotAllEnemyHeadshot:
+                str = "Head Shots Missed";
+                this.topButtons.SetActive(false);
+                this.levelFail.SetActive(true);
+                AdmobAd.Instance().LoadInterstitialAd(false);
+                break;
+
+            case GlobalInfo.MissionEndState.fail_playerdead:
+                str = "Failed";
+                this.boss.transform.parent.gameObject.SetActive(false);
+                for (c = 0; c < this.guardmans.Length; c++)
+                {
+                    this.guardmans[c].transform.parent.gameObject.SetActive(false);
+                }
+                this.topButtons.SetActive(false);
+                this.levelFail.SetActive(true);
+                AdmobAd.Instance().LoadInterstitialAd(false);
+                break;
+
+            case GlobalInfo.MissionEndState.fail_enemyEscaped:
+                str = "Enemy Escaped!";
+                this.appendixfail.text = str;
+                this.topButtons.SetActive(false);
+                this.levelFail.SetActive(true);
+                this.boss.GetComponent<BossBehaviour>().enabled = false;
+                // Only the first three guards are hidden here, so guardmans must hold at least
+                // three entries when this outcome is reached.
+                for (d = 0; d < 3; d++)
+                {
+                    this.guardmans[d].transform.parent.gameObject.SetActive(false);
+                }
+                AdmobAd.Instance().LoadInterstitialAd(false);
+                break;
+
+            case GlobalInfo.MissionEndState.fail_killhostage:
+                str = "Civilain have died";
+            
+                break;
+
+            case GlobalInfo.MissionEndState.fail_hostagekillbyenemy:
+                str = "Civilain have died";
+                break;
+
+            case GlobalInfo.MissionEndState.success_allEnemyheadshot:
+                str = "Excellent!\n Good job";
+                // The clear screen appears 1.5 seconds later through doActiveClear, while the fail
+                // screens show immediately.
+                base.Invoke("doActiveClear", 1.5f);
+                // MaxLevel only ever grows: clearing level index n stores at least n + 1, so
+                // replaying an earlier level never lowers it.
+                PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1));
+                GlobalInfo.MainGameInfo.maxLevelIndex = Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1);
+                break;
+
+            case GlobalInfo.MissionEndState.success_cleared:
+                str = "Congratulations!\n Good job";
+                base.Invoke("doActiveClear", 1.5f);
+
+                PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1));
+                GlobalInfo.MainGameInfo.maxLevelIndex = Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1);
+                break;
+
+            case GlobalInfo.MissionEndState.time_over:
+                str = "Time Over";
+                this.boss.transform.parent.gameObject.SetActive(false);
+                for (e = 0; e < this.guardmans.Length; e++)
+                {
+                    this.guardmans[e].transform.parent.gameObject.SetActive(false);
+                }
+                this.appendixfail.text = str;
+                this.topButtons.SetActive(false);
+                this.levelFail.SetActive(true);
+                AdmobAd.Instance().LoadInterstitialAd(false);
+                break;
+
+            case GlobalInfo.MissionEndState.runoutammo:
+                str = "Out of Ammo";
+                this.boss.transform.parent.gameObject.SetActive(false);
+                for (g = 0; g < this.guardmans.Length; g++)
+                {
+                    this.guardmans[g].transform.parent.gameObject.SetActive(false);
+                }
+                this.topButtons.SetActive(false);
+                this.levelFail.SetActive(true);
+                AdmobAd.Instance().LoadInterstitialAd(false);
+                break;
+
+            default:
+                break;
+          
+        }
+        // Both labels get the same text so whichever screen is shown carries the outcome message.
+        this.appendixsuccess.text = str;
+        this.appendixfail.text = str;
+        GlobalInfo.MainGameInfo.missionend = true;
+    }
+
+    public void pausebuttonreleased()
+    {
+        this.actioncamera.SetActive(false);
+        this.pausepanel.SetActive(true);
+        this.topButtons.SetActive(false);
+        AudioListener.pause = true;
+        this.pausebutton.SetActive(false);
+        this.player.GetComponent<TouchController>().enabled = false;
+        this.player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false);
+        // Time.timeScale 0 halts Update's timer and the alarm fill, both of which scale with
+        // Time.deltaTime.
+        Time.timeScale = 0f;
+        this.boss.GetComponent<BossBehaviour>().enabled = false;
+        AdmobAd.Instance().LoadInterstitialAd(false);
+    }
+
+    public void resumebuttonreleased()
+    {
+        this.actioncamera.SetActive(true);
+        this.pausepanel.SetActive(false);
+        AudioListener.pause = false;
+        this.player.GetComponent<TouchController>().enabled = true;
+        this.pausebutton.SetActive(true);
+        this.player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(true);
+        Time.timeScale = 1f;
+        this.boss.GetComponent<BossBehaviour>().enabled = true;
+        this.topButtons.SetActive(true);
+    }
+
+    public void homebuttonreleased()
+    {
+        // Time scale and audio are restored after the load call because both are global and would
+        // otherwise carry a paused state into the next scene.
+        Application.LoadLevel(1);
+        AudioListener.pause = false;
+        Time.timeScale = 1f;
+    }
+
+    public void replybuttonreleased()
+    {
+        // Scene index is the level index plus 3, so mission scenes must follow that build order.
+        Application.LoadLevel((int)GlobalInfo.MainGameInfo.currentLevel + 3);
+        AudioListener.pause = false;
+        Time.timeScale = 1f;
+    }
+
+    public void doActiveClear()
+    {
+        this.topButtons.SetActive(false);
+        this.levelClear.SetActive(true);
+        this.boss.transform.parent.gameObject.SetActive(false);
+        AdmobAd.Instance().LoadInterstitialAd(false);
+    }
+
+    public void nextbuttonreleased()
+    {
+        // Advances the level first so the scene loaded at index 2 reads the new currentLevel.
+        GlobalInfo.MainGameInfo.currentLevel = (GlobalInfo.GameLevel)((int)GlobalInfo.MainGameInfo.currentLevel + 1);
+        Application.LoadLevel(2);
+        AudioListener.pause = false;
+        Time.timeScale = 1f;
+    }
+}

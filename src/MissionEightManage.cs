@@ -1,0 +1,639 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using SWS;
+using UnityEngine;
+
+/// <summary>
+/// Runs a single mission scene: sets per-level enemy and ammo counts, starts guard and boss
+/// behaviour once the alarm fills, tracks kills and headshots, and resolves the mission end exactly
+/// once.
+/// </summary>
+public class MissionEightManage : MonoBehaviour
+{
+	public GameObject boss;
+
+	public GameObject[] guardmans;
+
+	public GameObject[] bloodeffect;
+
+	public Transform[] guardsmansfirstpos;
+
+	private string[] guardnames;
+
+	private bool[] guardmansDeadState;
+
+	private bool[] guardmansAliveState;
+
+	public UISprite alarm;
+
+	public UILabel Utime;
+
+	private float leftmissiontime;
+
+	public bool actionStarted;
+
+	public UnityEngine.Object bossguiscript;
+
+	public GameObject stoper;
+
+	[SerializeField]
+	private float timeslice = 2f;
+
+	private float curtime;
+
+	private bool deadflag1;
+
+	private bool deadflag2;
+
+	public GameObject actioncar;
+
+	public GameObject exhibitoncamera;
+
+	public GameObject MissionBriefUI;
+
+	public GameObject player;
+
+	private float currenttime;
+
+	private bool flag;
+
+	private bool notupdate;
+
+	public GameObject levelClear;
+
+	public GameObject levelFail;
+
+	public UILabel appendixfail;
+
+	public UILabel appendixsuccess;
+
+	public GameObject[] disappear;
+
+	public GameObject levelui;
+
+	public GameObject topButtons;
+
+	public UILabel UILeftEnemy;
+
+	public UILabel UILeftBullet;
+
+	public GameObject myfriend;
+
+	public GameObject pausepanel;
+
+	private bool pausestate;
+
+	public GameObject pausebutton;
+
+	public GameObject actioncamera;
+
+	public GameObject[] arrows;
+
+	public PathManager[] paths;
+
+	public PathManager[] solpaths;
+
+	public GameObject AlarmObject;
+
+	/// <summary>
+	/// The three state arrays are indexed in parallel with guardmans, so every guardman needs a
+	/// parent transform whose name identifies it in DeadResult.
+	/// </summary>
+	private void Start()
+	{
+		int assumeFinalArrayLen = this.guardmans.Length;
+		this.guardmansAliveState = new bool[assumeFinalArrayLen];
+		this.guardmansDeadState = new bool[assumeFinalArrayLen];
+		this.guardnames = new string[assumeFinalArrayLen];
+		for (int i = 0; i < this.guardmans.Length; i++)
+		{
+			this.guardnames[i] = this.guardmans[i].transform.parent.name;
+			this.guardmansAliveState[i] = true;
+			this.guardmansDeadState[i] = false;
+		}
+		// NinethStage starts with 5 enemies and 8 bullets, tenthStage with 1 and 1, and every
+		// other level with 2 and 2. The whole mission gets 50 seconds.
+		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.NinethStage)
+		{
+			GlobalInfo.MainGameInfo.LeftEnemy = 5;
+			GlobalInfo.MainGameInfo.LeftBullet = 8;
+		}
+		else if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.tenthStage)
+		{
+			GlobalInfo.MainGameInfo.LeftEnemy = 1;
+			GlobalInfo.MainGameInfo.LeftBullet = 1;
+		}
+		else
+		{
+			GlobalInfo.MainGameInfo.LeftEnemy = 2;
+			GlobalInfo.MainGameInfo.LeftBullet = 2;
+		}
+		GlobalInfo.MainGameInfo.missiontime = 50f;
+		// This clears the end latch, so processGame can run once for this scene.
+		GlobalInfo.MainGameInfo.missionend = false;
+		this.leftmissiontime = GlobalInfo.MainGameInfo.missiontime;
+		this.curtime = Time.time;
+	}
+
+	public void EnableAIFSMS()
+	{
+		for (int i = 0; i < this.guardmans.Length; i++)
+		{
+			PlayMakerFSM fsmByName = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.guardmans[i].transform.parent.gameObject, "AIFSM");
+			fsmByName.enabled = true;
+		}
+	}
+
+	/// <summary>
+	/// This is guarded so that a filled alarm and the FifthStage start do not both send
+	/// SetActionStart to the guard and boss FSMs.
+	/// </summary>
+	public void AIactionStart()
+	{
+		if (this.actionStarted)
+		{
+			return;
+		}
+		this.actionStarted = true;
+		for (int i = 0; i < this.guardmans.Length; i++)
+		{
+			PlayMakerFSM fsmByName = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.guardmans[i].transform.parent.gameObject, "AIFSM");
+			fsmByName.SendEvent("SetActionStart");
+		}
+		// The alarm bar is hidden once action starts, so Update stops filling it.
+		this.alarm.transform.parent.gameObject.SetActive(false);
+		PlayMakerFSM fsmByName7 = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.boss.transform.parent.gameObject, "BossFSM");
+		fsmByName7.SendEvent("SetActionStart");
+		this.AlarmObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// The guard FSMs are enabled here, but their action only starts on FifthStage or when the
+	/// alarm fills.
+	/// </summary>
+	public void playbuttonrelease()
+	{
+		this.GetComponent<AudioSource>().enabled = GlobalInfo.MainGameInfo.musicFlag;
+		this.exhibitoncamera.SetActive(false);
+		this.MissionBriefUI.SetActive(false);
+		this.player.SetActive(true);
+		this.EnableAIFSMS();
+		this.levelui.SetActive(true);
+		if (this.actioncar)
+		{
+			this.actioncar.SetActive(false);
+		}
+		this.pausebutton.SetActive(true);
+		if (this.stoper)
+		{
+			this.stoper.GetComponent<RotateStopMark>().flag = false;
+		}
+		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.FifthStage)
+		{
+			this.AIactionStart();
+		}
+		// On tenthStage the boss takes a random path. Path 0 sets a delay of 1 second at waypoint
+		// 3, and any other path sets it at waypoint 1. Movement then waits paused until something
+		// resumes it.
+		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.tenthStage)
+		{
+			int num = UnityEngine.Random.Range(0, this.paths.Length);
+			this.boss.GetComponent<navMove>().SetPath(this.paths[num]);
+			if (num == 0)
+			{
+				this.boss.GetComponent<navMove>().SetDelay(3, 1f);
+			}
+			else
+			{
+				this.boss.GetComponent<navMove>().SetDelay(1, 1f);
+			}
+			this.boss.GetComponent<navMove>().Pause();
+		}
+		this.flag = true;
+	}
+
+	/// <summary>
+	/// Once LeftEnemy reaches 0, further reports are ignored, so the count never goes below zero
+	/// through this method.
+	/// </summary>
+	public void DeadResult(GlobalInfo.DeadEnemyResult res)
+	{
+		if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
+		{
+			return;
+		}
+		int num = 0;
+		// shootstate records whether the kill counts toward the all-headshot result checked in
+		// Update.
+		bool flag = res.shootstate;
+		string b = res.name;
+		for (int i = 0; i < this.guardmans.Length; i++)
+		{
+			if (b == this.guardnames[i])
+			{
+				this.guardmansDeadState[i] = flag;
+				this.guardmansAliveState[i] = false;
+				GlobalInfo.MainGameInfo.LeftEnemy--;
+				num = i;
+				break;
+			}
+		}
+		// On EightStage the other of two guards flees, so guardmans must hold exactly two entries.
+		// When the boss dies, num stays 0 and guard 1 is told to run away.
+		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.EightStage)
+		{
+			GlobalInfo.GameObjectExtension.SendFSMEvent(this.guardmans[1 - num].transform.parent.gameObject, "AIFSM", "toRunaway");
+			// The boss is matched by its root name, and guards by their parent name. Only the
+			// listed stages subtract a boss kill.
+			if (b == this.boss.transform.root.name)
+			{
+				GlobalInfo.MainGameInfo.LeftEnemy--;
+			}
+		}
+		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.NinethStage && b == this.boss.transform.root.name)
+		{
+			GlobalInfo.MainGameInfo.LeftEnemy--;
+		}
+		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.tenthStage && b == this.boss.transform.root.name)
+		{
+			GlobalInfo.MainGameInfo.LeftEnemy--;
+		}
+		this.UILeftEnemy.text = GlobalInfo.MainGameInfo.LeftEnemy.ToString();
+	}
+
+	public void Update()
+	{
+		if (this.notupdate)
+		{
+			return;
+		}
+		if (this.player.activeSelf)
+		{
+			if (!this.actionStarted)
+			{
+				// At 0.1 per second, the alarm fills from empty in about 10 seconds.
+				this.alarm.fillAmount += Time.deltaTime * 0.1f;
+				if (this.alarm.fillAmount >= 1f)
+				{
+					Handheld.Vibrate();
+					this.AIactionStart();
+				}
+			}
+			else
+			{
+				// The timer label is written before the decrement, so it shows the time truncated
+				// toward zero.
+				this.Utime.text = ((int)this.leftmissiontime).ToString();
+				this.leftmissiontime -= Time.deltaTime;
+				// In the last 5 seconds the boss behaviour is switched on, and it is re-enabled
+				// every frame until the end.
+				if (this.leftmissiontime <= 5f)
+				{
+					this.boss.GetComponent<BossBehaviour>().enabled = true;
+				}
+				if (this.leftmissiontime <= 0f)
+				{
+					// Code 8 is cast to MissionEndState in processGame.
+					this.processGame(8);
+					this.notupdate = true;
+				}
+			}
+		}
+		// This check runs every frame even while notupdate is false. The missionend latch in
+		// processGame keeps the result from firing twice.
+		if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
+		{
+			// Starting from true, one guard that was not shot the headshot way turns a win into
+			// code 7 instead of 6.
+			bool flag = true;
+			for (int i = 0; i < this.guardmans.Length; i++)
+			{
+				flag &= this.guardmansDeadState[i];
+			}
+			if (flag)
+			{
+				this.processGame(6);
+			}
+			else
+			{
+				this.processGame(7);
+			}
+			this.notupdate = false;
+		}
+	}
+
+	/// <summary>
+	/// Picks the next path for a terror unit. When the current command is 0, it goes to path 0 or 1
+	/// with commandNo 1. Otherwise the path depends on the current path number and a coin flip.
+	/// </summary>
+	public void FinishCommand(GameObject terror)
+	{
+		int curcommandNO = terror.GetComponent<TerrorBehaviour>().getCurcommandNO();
+		int num = terror.GetComponent<TerrorBehaviour>().getCurpathNO();
+		int i = 0;
+		int num2 = UnityEngine.Random.Range(0, 2);
+		GlobalInfo.AICommand info = default(GlobalInfo.AICommand);
+		if (curcommandNO == 0)
+		{
+			i = UnityEngine.Random.Range(0, 2);
+			if (i == 0)
+			{
+				info.pathType = 1;
+				info.commandNo = 1;
+				info.pathNo = 0;
+			}
+			else
+			{
+				info.pathType = 1;
+				info.commandNo = 1;
+				info.pathNo = 1;
+			}
+			terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
+		}
+		else
+		{
+			// info starts at default, so this sets commandNo to 1, not current + 1.
+			info.commandNo++;
+		}
+		if (curcommandNO != 0)
+		{
+			// This draws from 0–3 until the result differs from the current path. The result is
+			// not used by the switch that follows.
+			for (i = UnityEngine.Random.Range(0, 4); num == i; i = UnityEngine.Random.Range(0, 4))
+			{
+			}
+			switch (num)
+			{
+			case 0:
+				if (num2 == 0)
+				{
+					info.pathType = 1;
+					info.pathNo = 2;
+				}
+				else
+				{
+					info.pathType = 1;
+					info.pathNo = 0;
+				}
+				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
+				break;
+			case 1:
+				if (num2 == 0)
+				{
+					info.pathType = 1;
+					info.pathNo = 2;
+				}
+				else
+				{
+					info.pathType = 1;
+					info.pathNo = 0;
+				}
+				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
+				break;
+			case 2:
+				if (num2 == 0)
+				{
+					info.pathType = 1;
+					info.pathNo = 3;
+				}
+				else
+				{
+					info.pathType = 1;
+					info.pathNo = 0;
+				}
+				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
+				break;
+			case 3:
+				if (num2 == 0)
+				{
+					info.pathType = 1;
+					info.pathNo = 2;
+				}
+				else
+				{
+					info.pathType = 1;
+					info.pathNo = 1;
+				}
+				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
+				break;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Waits 1.5 seconds so that a last shot in flight can still register a kill before the mission
+	/// is failed for lack of ammo. Ending on ammo requires enemies to be left.
+	/// </summary>
+	private IEnumerator LeftBulletProcessGame()
+	{
+		yield return new WaitForSeconds(1.5f);
+		if (GlobalInfo.MainGameInfo.LeftBullet == 0 && GlobalInfo.MainGameInfo.LeftEnemy != 0)
+		{
+			this.processGame(9);
+			this.notupdate = false;
+		}
+		yield break;
+	}
+
+	/// <summary>
+	/// Every outcome passes through here. The missionend latch makes only the first call take
+	/// effect, and it is set at the very end.
+	/// </summary>
+	public void processGame(int msendstate)
+	{
+		if (GlobalInfo.MainGameInfo.missionend)
+		{
+			return;
+		}
+		GlobalInfo.MissionEndState missionEndState = (GlobalInfo.MissionEndState)msendstate;
+		this.player.GetComponent<FPSInputController>().enabled = false;
+		this.player.GetComponent<TouchController>().enabled = false;
+		this.player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false);
+		this.player.GetComponent<FPSController>().enabled = false;
+		this.AlarmObject.SetActive(false);
+		if (GlobalInfo.MainGameInfo.currentLevel != GlobalInfo.GameLevel.tenthStage && this.boss.GetComponent<BossBehaviour>())
+		{
+			this.boss.GetComponent<BossBehaviour>().enabled = false;
+		}
+		string text = string.Empty;
+		if (this.player)
+		{
+			this.player.GetComponent<FPSInputController>().enabled = false;
+			this.player.GetComponent<TouchController>().enabled = false;
+			this.player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false);
+		}
+		switch (missionEndState)
+		{
+		case GlobalInfo.MissionEndState.fail_NotAllEnemyHeadshot:
+			text = "Head Shots Missed";
+			this.topButtons.SetActive(false);
+			this.levelFail.SetActive(true);
+			AdmobAd.Instance().LoadInterstitialAd(false);
+			break;
+		case GlobalInfo.MissionEndState.fail_playerdead:
+			text = "Failed";
+			this.boss.transform.parent.gameObject.SetActive(false);
+			for (int i = 0; i < this.guardmans.Length; i++)
+			{
+				this.guardmans[i].transform.parent.gameObject.SetActive(false);
+			}
+			this.topButtons.SetActive(false);
+			this.levelFail.SetActive(true);
+			AdmobAd.Instance().LoadInterstitialAd(false);
+			break;
+		case GlobalInfo.MissionEndState.fail_enemyEscaped:
+			text = "Enemy Escaped!";
+			this.appendixfail.text = text;
+			this.topButtons.SetActive(false);
+			this.levelFail.SetActive(true);
+			this.boss.GetComponent<BossBehaviour>().enabled = false;
+			for (int j = 0; j < this.guardmans.Length; j++)
+			{
+				this.guardmans[j].transform.parent.gameObject.SetActive(false);
+			}
+			AdmobAd.Instance().LoadInterstitialAd(false);
+			break;
+		case GlobalInfo.MissionEndState.fail_killhostage:
+			text = "Civilain have died";
+			break;
+		case GlobalInfo.MissionEndState.fail_hostagekillbyenemy:
+			text = "Civilain have died";
+			break;
+		case GlobalInfo.MissionEndState.success_allEnemyheadshot:
+			text = "Excellent!\n Good job";
+			// The clear screen appears after a 1.5-second delay through Invoke, which is called by
+			// method name. Renaming doActiveClear would break it silently.
+			base.Invoke("doActiveClear", 1.5f);
+			if (GlobalInfo.MainGameInfo.currentLevel != GlobalInfo.GameLevel.tenthStage)
+			{
+				// PlayerPrefs.GetInt returns 0 when the key is missing. Taking the max keeps an
+				// unlocked level from being lowered by replaying an earlier one.
+				PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1)));
+				GlobalInfo.MainGameInfo.maxLevelIndex = Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1));
+			}
+			else
+			{
+				PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1)));
+				GlobalInfo.MainGameInfo.maxLevelIndex = Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1));
+			}
+			break;
+		case GlobalInfo.MissionEndState.success_cleared:
+			text = "Congratulations!\n Good job";
+			base.Invoke("doActiveClear", 1.5f);
+			if (GlobalInfo.MainGameInfo.currentLevel != GlobalInfo.GameLevel.tenthStage)
+			{
+				PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1)));
+				GlobalInfo.MainGameInfo.maxLevelIndex = Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1));
+			}
+			else
+			{
+				PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1)));
+				GlobalInfo.MainGameInfo.maxLevelIndex = Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1));
+			}
+			break;
+		case GlobalInfo.MissionEndState.time_over:
+			text = "Time Over";
+			this.boss.transform.parent.gameObject.SetActive(false);
+			for (int k = 0; k < this.guardmans.Length; k++)
+			{
+				// Here the guard objects are deactivated, while the other cases deactivate their
+				// parents.
+				this.guardmans[k].SetActive(false);
+			}
+			this.appendixfail.text = text;
+			this.topButtons.SetActive(false);
+			this.levelFail.SetActive(true);
+			AdmobAd.Instance().LoadInterstitialAd(false);
+			break;
+		case GlobalInfo.MissionEndState.runoutammo:
+			text = "Out of Ammo";
+			this.boss.transform.parent.gameObject.SetActive(false);
+			for (int l = 0; l < this.guardmans.Length; l++)
+			{
+				this.guardmans[l].transform.parent.gameObject.SetActive(false);
+			}
+			if (this.GetComponent<DisableObjects>())
+			{
+				text = "Failed";
+				this.GetComponent<DisableObjects>().enabled = true;
+			}
+			this.topButtons.SetActive(false);
+			this.levelFail.SetActive(true);
+			AdmobAd.Instance().LoadInterstitialAd(false);
+			break;
+		}
+		this.appendixsuccess.text = text;
+		this.appendixfail.text = text;
+		GlobalInfo.MainGameInfo.missionend = true;
+	}
+
+	public void pausebuttonreleased()
+	{
+		this.actioncamera.SetActive(false);
+		this.pausepanel.SetActive(true);
+		this.topButtons.SetActive(false);
+		AudioListener.pause = true;
+		this.pausebutton.SetActive(false);
+		this.player.GetComponent<TouchController>().enabled = false;
+		this.player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false);
+		// A timeScale of 0 freezes Update timing and the Invoke delays until resume or scene load
+		// restores it to 1.
+		Time.timeScale = 0f;
+		this.boss.GetComponent<BossBehaviour>().enabled = false;
+		AdmobAd.Instance().LoadInterstitialAd(false);
+	}
+
+	public void resumebuttonreleased()
+	{
+		this.actioncamera.SetActive(true);
+		this.pausepanel.SetActive(false);
+		AudioListener.pause = false;
+		this.player.GetComponent<TouchController>().enabled = true;
+		this.pausebutton.SetActive(true);
+		this.player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(true);
+		Time.timeScale = 1f;
+		// On tenthStage the boss behaviour is not turned back on, because there it is only enabled
+		// by the last-5-second timer.
+		if (GlobalInfo.MainGameInfo.currentLevel != GlobalInfo.GameLevel.tenthStage)
+		{
+			this.boss.GetComponent<BossBehaviour>().enabled = true;
+		}
+		this.topButtons.SetActive(true);
+	}
+
+	public void homebuttonreleased()
+	{
+		// The pause and timeScale are reset after LoadLevel is queued. This still takes effect,
+		// because the load completes at the end of the frame.
+		Application.LoadLevel(1);
+		AudioListener.pause = false;
+		Time.timeScale = 1f;
+	}
+
+	public void replybuttonreleased()
+	{
+		// Scene index = level + 3, which assumes the build order places mission scenes 3 after
+		// their level value.
+		Application.LoadLevel((int)(GlobalInfo.MainGameInfo.currentLevel + 3));
+		AudioListener.pause = false;
+		Time.timeScale = 1f;
+	}
+
+	public void doActiveClear()
+	{
+		this.topButtons.SetActive(false);
+		this.levelClear.SetActive(true);
+		this.boss.transform.parent.gameObject.SetActive(false);
+		AdmobAd.Instance().LoadInterstitialAd(false);
+	}
+
+	public void nextbuttonreleased()
+	{
+		// The level is advanced before loading scene 2, which reads it.
+		GlobalInfo.MainGameInfo.currentLevel += 1;
+		Application.LoadLevel(2);
+		AudioListener.pause = false;
+		Time.timeScale = 1f;
+	}
+}
