@@ -1,4 +1,5 @@
 using System.Collections;
+using GlobalInfo;
 using UnityEngine;
 
 public class Mission11Manage : MonoBehaviour

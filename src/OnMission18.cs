@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>Stage set-up of the multi-stage mission; enabled by MultiMissionManager for its stage.</summary>
+public class OnMission18 : MonoBehaviour
+{
+}
