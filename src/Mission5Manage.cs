@@ -436,9 +436,7 @@ public class Mission5Manage : MonoBehaviour
                 this.topButtons.SetActive(false);
                 this.levelFail.SetActive(true);
                 this.boss.GetComponent<BossBehaviour>().enabled = false;
-                // Only the first three guards are hidden here, so guardmans must hold at least
-                // three entries when this outcome is reached.
-                for (d = 0; d < 3; d++)
+                for (d = 0; d < this.guardmans.Length; d++)
                 {
                     this.guardmans[d].transform.parent.gameObject.SetActive(false);
                 }

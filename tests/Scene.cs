@@ -88,10 +88,13 @@ static class Scene
 		GameObject gm = Make("GameManager");
 		gm.AddComponent<AudioSource>();
 		T m = gm.AddComponent<T>();
-		GameObject boss = Enemy("Boss");
-		boss.AddComponent<BossBehaviour>();
-		Fsm(boss.transform.parent.gameObject, "BossFSM");
-		Set(m, "boss", boss);
+		if (typeof(T).GetField("boss") != null)
+		{
+			GameObject boss = Enemy("Boss");
+			boss.AddComponent<BossBehaviour>();
+			Fsm(boss.transform.parent.gameObject, "BossFSM");
+			Set(m, "boss", boss);
+		}
 		Set(m, "player", Player());
 		var guardmans = new GameObject[guards];
 		for (int i = 0; i < guards; i++) guardmans[i] = Enemy("Guard" + i);
