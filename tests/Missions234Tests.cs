@@ -162,11 +162,7 @@ public class Missions234Tests
 	{
 		Mission4Manage m = PlayFour(out _);
 		Scene.Kill("Guard0");
-		MainGameInfo.LeftBullet = 0;
-		m.StartCoroutine("LeftBulletProcessGame");
-		Engine.Step(1.4f);
-		Assert.False(MainGameInfo.missionend);
-		Engine.Step(0.2f);
+		Scene.LastBulletMissed(m);
 		Assert.Equal("Out of Ammo", m.appendixfail.text);
 		Assert.True(m.levelFail.activeSelf);
 		Assert.False(m.guardmans[2].transform.parent.gameObject.activeSelf);

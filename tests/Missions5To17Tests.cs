@@ -169,11 +169,7 @@ public class Missions5To17Tests
 		hider.enabled = false;
 		hider.objects = new[] { Scene.Make("Crate") };
 		Play(m);
-		MainGameInfo.LeftBullet = 0;
-		m.StartCoroutine("LeftBulletProcessGame");
-		Engine.Step(1.4f);
-		Assert.False(MainGameInfo.missionend);
-		Engine.Step(0.2f);
+		Scene.LastBulletMissed(m);
 		Assert.Equal("Failed", m.appendixfail.text);
 		Assert.True(hider.enabled && m.levelFail.activeSelf);
 		Assert.False(hider.objects[0].activeSelf);

@@ -125,6 +125,16 @@ static class Scene
 		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 	}
 
+	// The last bullet fired and missed: the manager judges the ammo 1.5 s later, not before.
+	public static void LastBulletMissed(MonoBehaviour m)
+	{
+		MainGameInfo.LeftBullet = 0;
+		m.StartCoroutine("LeftBulletProcessGame");
+		Engine.Step(1.4f);
+		Xunit.Assert.False(MainGameInfo.missionend);
+		Engine.Step(0.2f);
+	}
+
 	// A kill as the game reports it to the GameManager.
 	public static void Kill(string name, bool headshot = true)
 	{

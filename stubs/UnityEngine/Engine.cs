@@ -318,7 +318,6 @@ namespace UnityEngine
 		public static float time { get { return (float)Engine.now; } }
 		public static float deltaTime { get { return Engine.deltaTime; } }
 		public static float fixedDeltaTime = 0.02f;
-		public static int frameCount { get { return Engine.frameCount; } }
 		public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = value; } }
 	}
 }

@@ -22,12 +22,10 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-
-		public static int GetInt(string key, int defaultValue)
+		public static int GetInt(string key)
 		{
 			int value;
-			return ints.TryGetValue(key, out value) ? value : defaultValue;
+			return ints.TryGetValue(key, out value) ? value : 0;
 		}
 
 		public static void SetInt(string key, int value) { ints[key] = value; }
