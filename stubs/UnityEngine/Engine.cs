@@ -17,8 +17,8 @@ namespace UnityEngine
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static readonly List<KeyValuePair<MonoBehaviour, KeyValuePair<string, double>>> invokes = new List<KeyValuePair<MonoBehaviour, KeyValuePair<string, double>>>();
-		internal static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
+		internal static readonly List<(MonoBehaviour owner, string method, double due)> invokes = new List<(MonoBehaviour, string, double)>();
+		internal static readonly List<(Object obj, double due)> destroyQueue = new List<(Object, double)>();
 		internal static double now;
 		internal static float deltaTime;
 		internal static float timeScale = 1f;
@@ -79,9 +79,9 @@ namespace UnityEngine
 			}
 			foreach (var due in invokes.ToArray())
 			{
-				if (now < due.Value.Value) continue;
+				if (now < due.due) continue;
 				invokes.Remove(due);
-				if (!due.Key.destroyed) Invoke(due.Key, due.Value.Key, null);
+				if (!due.owner.destroyed) Invoke(due.owner, due.method, null);
 			}
 			foreach (Coroutine c in coroutines.ToArray())
 			{
@@ -90,9 +90,9 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.stopped || c.done || c.owner.destroyed);
 			foreach (var due in destroyQueue.ToArray())
 			{
-				if (now < due.Value) continue;
+				if (now < due.due) continue;
 				destroyQueue.Remove(due);
-				DestroyNow(due.Key);
+				DestroyNow(due.obj);
 			}
 		}
 

@@ -39,7 +39,7 @@ namespace UnityEngine
 		// Destruction happens at the end of the frame (or after t seconds of game time).
 		public static void Destroy(Object obj, float t)
 		{
-			if (!IsNull(obj)) Engine.destroyQueue.Add(new KeyValuePair<Object, double>(obj, Engine.now + t));
+			if (!IsNull(obj)) Engine.destroyQueue.Add((obj, Engine.now + t));
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
@@ -253,7 +253,7 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			Engine.invokes.Add(new KeyValuePair<MonoBehaviour, KeyValuePair<string, double>>(this, new KeyValuePair<string, double>(methodName, Engine.now + time)));
+			Engine.invokes.Add((this, methodName, Engine.now + time));
 		}
 	}
 
