@@ -50,9 +50,9 @@ public class FPSStatus : MonoBehaviour
 	
 	public void ApplyDamage(float damage)
 	{
-		// At 1 or below, further hits only play the death clip; no damage or failure is applied
+		// At 0 or below, further hits only play the death clip; no damage or failure is applied
 		// again.
-		if (hitPoints <= 1)
+		if (hitPoints <= 0)
 		{
 			AudioSource.PlayClipAtPoint(playerDie, Camera.main.transform.position);
 			return;

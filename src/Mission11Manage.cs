@@ -153,7 +153,7 @@ public class Mission11Manage : MonoBehaviour
         if (GlobalInfo.MainGameInfo.LeftBullet == 0 && GlobalInfo.MainGameInfo.LeftEnemy != 0)
         {
             processGame((int)GlobalInfo.MissionEndState.runoutammo);
-            notupdate = false;
+            notupdate = true;
         }
     }
     public void DeadResult(GlobalInfo.DeadEnemyResult res)
@@ -258,7 +258,7 @@ public class Mission11Manage : MonoBehaviour
         if (GlobalInfo.MainGameInfo.LeftEnemy == 0)//success
         {
             processGame((int)GlobalInfo.MissionEndState.success_cleared);
-            notupdate = false;
+            notupdate = true;
         }
     }
 

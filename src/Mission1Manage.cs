@@ -111,7 +111,7 @@ public class Mission1Manage : MonoBehaviour
 		if(GlobalInfo.MainGameInfo.LeftBullet==0 && GlobalInfo.MainGameInfo.LeftEnemy!=0)
 		{
 			processGame((int)GlobalInfo.MissionEndState.runoutammo);	
-			notupdate=false;
+			notupdate=true;
 		}
 	}
 	public void DeadResult(GlobalInfo.DeadEnemyResult res)
@@ -129,6 +129,7 @@ public class Mission1Manage : MonoBehaviour
 			// A boss kill wins straight away with the headshot outcome whatever res.shootstate
 			// says.
 			processGame((int)GlobalInfo.MissionEndState.success_allEnemyheadshot);
+			notupdate=true;
 		}
 			
 		UILeftEnemy.text=GlobalInfo.MainGameInfo.LeftEnemy.ToString();
@@ -327,6 +328,7 @@ public class Mission1Manage : MonoBehaviour
 				break;
 			case GlobalInfo.MissionEndState.success_allEnemyheadshot:
 				output="Good job";
+				Invoke("doActiveClear", 1.5f);
 				// MaxLevel only rises: beating level n stores n+1 unless a higher value is saved,
 				// so level 2 with 5 saved keeps 5.
 				PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1));

@@ -178,7 +178,7 @@ public class Mission2Manage : MonoBehaviour
 		if(GlobalInfo.MainGameInfo.LeftEnemy==0&&!GlobalInfo.MainGameInfo.missionend)
 		{
 			processGame((int)GlobalInfo.MissionEndState.success_allEnemyheadshot);
-			notupdate=false;
+			notupdate=true;
 		}
 	}
 	
@@ -342,8 +342,9 @@ public class Mission2Manage : MonoBehaviour
 				output="Civilain have died";
 				break;
 			case GlobalInfo.MissionEndState.success_allEnemyheadshot:
-				// The same text goes on both screens; the win case opens no screen itself.
+				// The same text goes on both screens; the clear screen opens 1.5 seconds later.
 				output="Excellent!\n Good job";
+				Invoke("doActiveClear",1.5f);
 				PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1));
 				GlobalInfo.MainGameInfo.maxLevelIndex = Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1);
 				break;
@@ -381,6 +382,7 @@ public class Mission2Manage : MonoBehaviour
 		//不管勝利or失敗
 		appendixsuccess.text = output;
 		appendixfail.text=output;
+		pausebutton.SetActive(false);
 		GlobalInfo.MainGameInfo.missionend=true;
 	}
 	
@@ -406,7 +408,7 @@ public class Mission2Manage : MonoBehaviour
 		if(GlobalInfo.MainGameInfo.LeftBullet==0 && GlobalInfo.MainGameInfo.LeftEnemy!=0)
 		{
 			processGame((int)GlobalInfo.MissionEndState.runoutammo);	
-			notupdate=false;
+			notupdate=true;
 		}
 	}
 	public void resumebuttonreleased()

@@ -188,11 +188,10 @@ public class Mission3Manage : MonoBehaviour {
 		}
 
 
-		// This runs every frame while LeftEnemy is 0. The missionend guard in processGame is what
-		// makes every call after the first do nothing.
+		// Once LeftEnemy is 0 the mission ends and Update stops, so the clock and alarm stop too.
 		if( MainGameInfo.LeftEnemy == 0){
 			processGame(7);
-			notupdate = false;
+			notupdate = true;
 		}
 	}
 	
@@ -287,7 +286,7 @@ public class Mission3Manage : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		if( MainGameInfo.LeftBullet == 0 && MainGameInfo.LeftEnemy != 0){
 			processGame(9);
-			notupdate = false;
+			notupdate = true;
 		}
 	}
 	
@@ -388,6 +387,7 @@ public class Mission3Manage : MonoBehaviour {
 		// Both labels receive the same text, so whichever panel is showing displays it.
 		appendixsuccess.text = res;
 		appendixfail.text = res;
+		pausebutton.SetActive(false);
 		// Set last, after the switch has run, so any later call to processGame is ignored.
 		MainGameInfo.missionend = true;
 		

@@ -201,9 +201,8 @@ public class Mission4Manage : MonoBehaviour {
 			else{
 				processGame(3);
 			}
-			// Update keeps calling processGame each frame after this, but the missionend guard
-			// ignores every call after the first.
-			notupdate = false;
+			// Update stops here, so the clock and alarm do not run on the result screen.
+			notupdate = true;
 		}
 	}
 	
@@ -297,7 +296,7 @@ public class Mission4Manage : MonoBehaviour {
 		yield return new WaitForSeconds(1.5f);
 		if( MainGameInfo.LeftBullet == 0 && MainGameInfo.LeftEnemy != 0){
 			processGame(9);
-			notupdate = false;
+			notupdate = true;
 		}
 	}
 	
@@ -401,6 +400,7 @@ public class Mission4Manage : MonoBehaviour {
 		// Both labels receive the same text, so either panel shows it.
 		appendixsuccess.text = res;
 		appendixfail.text = res;
+		pausebutton.SetActive(false);
 		// Set last, after the switch has run, so every later call to processGame returns early.
 		MainGameInfo.missionend = true;
 		

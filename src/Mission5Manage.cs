@@ -226,8 +226,7 @@ public class Mission5Manage : MonoBehaviour
                 }
             }
         }
-        // Runs every frame once LeftEnemy hits 0; repeated processGame calls are absorbed by the
-        // missionend guard, not by notupdate, which is left false here.
+        // Once LeftEnemy hits 0 the mission ends and notupdate stops Update, alarm included.
         if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
         {
             flag1 = true;
@@ -245,7 +244,7 @@ public class Mission5Manage : MonoBehaviour
             {
                 this.processGame(7);
             }
-            this.notupdate = false;
+            this.notupdate = true;
         }
         return;
     }
@@ -372,7 +371,7 @@ public class Mission5Manage : MonoBehaviour
         if (GlobalInfo.MainGameInfo.LeftBullet == 0 && GlobalInfo.MainGameInfo.LeftEnemy != 0)
         {
             this.processGame(9);
-            this.notupdate = false;
+            this.notupdate = true;
         }
     }
 
@@ -503,6 +502,7 @@ public class Mission5Manage : MonoBehaviour
         // Both labels get the same text so whichever screen is shown carries the outcome message.
         this.appendixsuccess.text = str;
         this.appendixfail.text = str;
+        this.pausebutton.SetActive(false);
         GlobalInfo.MainGameInfo.missionend = true;
     }
 

@@ -300,8 +300,7 @@ public class MissionEightManage : MonoBehaviour
 				}
 			}
 		}
-		// This check runs every frame even while notupdate is false. The missionend latch in
-		// processGame keeps the result from firing twice.
+		// Once LeftEnemy is 0 the mission ends and notupdate stops Update, timer and boss included.
 		if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
 		{
 			// Starting from true, one guard that was not shot the headshot way turns a win into
@@ -319,7 +318,7 @@ public class MissionEightManage : MonoBehaviour
 			{
 				this.processGame(7);
 			}
-			this.notupdate = false;
+			this.notupdate = true;
 		}
 	}
 
@@ -431,7 +430,7 @@ public class MissionEightManage : MonoBehaviour
 		if (GlobalInfo.MainGameInfo.LeftBullet == 0 && GlobalInfo.MainGameInfo.LeftEnemy != 0)
 		{
 			this.processGame(9);
-			this.notupdate = false;
+			this.notupdate = true;
 		}
 		yield break;
 	}
@@ -565,6 +564,7 @@ public class MissionEightManage : MonoBehaviour
 		}
 		this.appendixsuccess.text = text;
 		this.appendixfail.text = text;
+		this.pausebutton.SetActive(false);
 		GlobalInfo.MainGameInfo.missionend = true;
 	}
 

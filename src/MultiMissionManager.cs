@@ -279,7 +279,7 @@ public class MultiMissionManager : MonoBehaviour {
 		if(GlobalInfo.MainGameInfo.LeftBullet==0 && GlobalInfo.MainGameInfo.LeftEnemy!=0)
 		{
 			processGame((int)GlobalInfo.MissionEndState.runoutammo);
-			notupdate=false;
+			notupdate=true;
 		}
 	}
 	
@@ -368,12 +368,11 @@ public class MultiMissionManager : MonoBehaviour {
 				}
 			}
 		}
-		// This check runs on every frame. Repeat calls do nothing, because processGame returns
-		// once missionend is set.
+		// Once LeftEnemy is 0 the mission ends and notupdate stops Update.
 		if(GlobalInfo.MainGameInfo.LeftEnemy==0)
 		{					
 			processGame((int)GlobalInfo.MissionEndState.success_cleared);
-			notupdate=false;
+			notupdate=true;
 		}
 		
 		if(deadflag1  && !deadflag2)

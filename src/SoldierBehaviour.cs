@@ -60,10 +60,10 @@ public class SoldierBehaviour : MonoBehaviour {
 			}
 			transform.Translate (transform.forward*Time.deltaTime*30f, Space.World);
 			// Within 30 units of the waypoint, pick a different random waypoint and start a shot;
-			// with a single waypoint this loop never ends.
+			// a single waypoint is kept.
 			if (Vector3.Distance (transform.position, nextTarget) < 30f) {
 				
-				bool flag=false;
+				bool flag=wayPoints.Length<2;
 				while(!flag)
 				{
 					int temp=0;
@@ -117,6 +117,7 @@ public class SoldierBehaviour : MonoBehaviour {
 	/// </summary>
 	public void Damage(float val, bool shootState)
 	{
+		if( health <= 0 ) return;
 		health-=val;
 		if( health <= 0 )
 		{

@@ -471,13 +471,13 @@ public class TerrorBehaviour : MonoBehaviour {
 		if(!dead)
 		{
 			dead=true;
+			StopAllCoroutines ();
 			StartCoroutine(DeathAction());
 		}
 	}
 	
 	IEnumerator DeathAction()
 	{
-		StopAllCoroutines ();
 		moveFlag=false;
 		// Turning off the controller and all child colliders stops further movement and hits.
 		GetComponent<CharacterController>().enabled=false;

@@ -233,6 +233,18 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void AggresiveSoldierWithOneWaypointFiresThereAndGoesOn()
+	{
+		Scene.Reset();
+		SoldierBehaviour s = Soldier(Scene.Make("Soldier"), AIType.Aggresive);
+		s.wayPoints = Points(new Vector3(0, 0, 40));
+		s.target = s.maincamera.transform;
+		s.target.position = new Vector3(0, 0, -50);
+		Assert.True(System.Threading.Tasks.Task.Run(() => Engine.Step(2.5f)).Wait(5000));
+		Assert.Equal(1, Missiles());
+	}
+
+	[Fact]
 	public void IdleSoldierTurnsAndFiresEveryPeriodWhileInRange()
 	{
 		Scene.Reset();
@@ -260,6 +272,8 @@ public class EnemyTests
 		s.Damage(15f, true);
 		Assert.Null(GameObject.Find("Blood(Clone)"));
 		s.Damage(30f, false);
+		s.Damage(30f, false);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "FrontDie(Clone)");
 		Assert.Equal(new Vector3(5, 4, 5).ToString(), GameObject.Find("Blood(Clone)").transform.position.ToString());
 		Assert.Equal(new Vector3(5, 0, 5).ToString(), GameObject.Find("FrontDie(Clone)").transform.position.ToString());
 		Assert.Null(GameObject.Find("BackDie(Clone)"));

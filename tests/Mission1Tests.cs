@@ -49,6 +49,9 @@ public class Mission1Tests
 		Assert.False(m.player.GetComponent<GunHanddle>().CurrentGun.activeSelf);
 		Scene.Kill("Boss");
 		Assert.Equal(0, MainGameInfo.LeftEnemy);
+		Engine.Step(1.6f);
+		Assert.True(m.levelClear.activeSelf);
+		Assert.Equal("18", m.Utime.text);
 	}
 
 	[Fact]

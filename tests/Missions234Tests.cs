@@ -62,6 +62,10 @@ public class Missions234Tests
 		Assert.Equal("Excellent!\n Good job", m.appendixsuccess.text);
 		Assert.Equal("Excellent!\n Good job", m.appendixfail.text);
 		Assert.Equal(2, PlayerPrefs.GetInt("MaxLevel"));
+		string shown = m.Utime.text;
+		Engine.Step(1.5f);
+		Assert.True(m.levelClear.activeSelf);
+		Assert.Equal(shown, m.Utime.text);
 	}
 
 	[Fact]

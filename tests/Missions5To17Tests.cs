@@ -112,6 +112,19 @@ public class Missions5To17Tests
 	}
 
 	[Fact]
+	public void Mission5WinBeforeTheAlarmLeavesTheAlarmOff()
+	{
+		Scene.Reset(GameLevel.SixthStage);
+		Mission5Manage m = Scene.Mission<Mission5Manage>(3);
+		Play(m);
+		for (int i = 0; i < 3; i++) Scene.Kill("Guard" + i);
+		Engine.Step(11f);
+		Assert.True(m.levelClear.activeSelf);
+		Assert.False(m.actionStarted || m.alarmObject.activeSelf);
+		Assert.Null(State(m.guardmans[0].transform.parent.gameObject));
+	}
+
+	[Fact]
 	public void Mission5BossDeathMeansTheEnemyEscaped()
 	{
 		Scene.Reset(GameLevel.FifthStage);
@@ -251,5 +264,20 @@ public class Missions5To17Tests
 		Engine.Step(1.5f);
 		Assert.True(m.levelClear.activeSelf);
 		Assert.False(m.nextbutton.activeSelf);
+	}
+
+	// A win or running out of ammo ends the mission: the alarm no longer fills and starts the action.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void MultiMissionEndStopsTheAlarm(bool won)
+	{
+		MultiMissionManager m = Multi(GameLevel.seventeenStage);
+		m.playbuttonrelease();
+		if (won) Scene.Kill(m.guardmans[0].name);
+		else Scene.LastBulletMissed(m);
+		Engine.Step(10.5f);
+		Assert.True(MainGameInfo.missionend);
+		Assert.False(m.actionStarted || m.AlarmObject.activeSelf);
 	}
 }

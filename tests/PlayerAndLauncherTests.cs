@@ -95,7 +95,9 @@ public class PlayerAndLauncherTests
 		Assert.Equal("PlayClipAtPoint big", Engine.Log[^1]);
 		Assert.False(MainGameInfo.missionend);
 		Engine.Step(1f);
-		status.ApplyDamage(5);
+		status.ApplyDamage(4.5f);
+		Assert.False(MainGameInfo.missionend);
+		status.ApplyDamage(0.5f);
 		Assert.Equal(controller.originalRotation.ToString(), m.player.transform.localRotation.ToString());
 		Assert.Equal("Failed", m.appendixfail.text);
 		Assert.True(m.levelFail.activeSelf);

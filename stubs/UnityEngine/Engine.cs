@@ -261,8 +261,9 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
 		{
 			var c = new Coroutine { owner = owner, routine = routine, method = method };
+			coroutines.Add(c);
 			c.Advance();
-			if (!c.done) coroutines.Add(c);
+			if (c.done) coroutines.Remove(c);
 			return c;
 		}
 	}
