@@ -118,7 +118,7 @@ public class FPSStatus : MonoBehaviour
 		{
 			GetComponent<FPSController>().Aim(Vector2.zero);
 
-			SendFailMessagetoGameManger(2);
+			SendFailMessagetoGameManger((int)GlobalInfo.MissionEndState.fail_playerdead);
 		}
 		
 	}

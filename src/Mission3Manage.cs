@@ -154,9 +154,9 @@ public class Mission3Manage : MonoBehaviour {
 			}
 		}
 
-		// Any report carrying the boss root's name ends the mission through state 1.
+		// Any report carrying the boss root's name ends the mission as an escape.
 		if(name==boss.transform.root.name){
-			processGame(1);
+			processGame((int)MissionEndState.fail_enemyEscaped);
 		}
 		UILeftEnemy.text = MainGameInfo.LeftEnemy.ToString();		
 	}
@@ -179,7 +179,7 @@ public class Mission3Manage : MonoBehaviour {
 				Utime.text = temp.ToString();
 				leftmissiontime -= Time.deltaTime;
 				if(leftmissiontime <=0){
-					processGame(8);
+					processGame((int)MissionEndState.time_over);
 					// Stops all further Update work after a timeout, including the check for all
 					// enemies being dead.
 					notupdate = true;
@@ -190,7 +190,7 @@ public class Mission3Manage : MonoBehaviour {
 
 		// Once LeftEnemy is 0 the mission ends and Update stops, so the clock and alarm stop too.
 		if( MainGameInfo.LeftEnemy == 0){
-			processGame(7);
+			processGame((int)MissionEndState.success_cleared);
 			notupdate = true;
 		}
 	}
@@ -285,7 +285,7 @@ public class Mission3Manage : MonoBehaviour {
 		// runs.
 		yield return new WaitForSeconds(1.5f);
 		if( MainGameInfo.LeftBullet == 0 && MainGameInfo.LeftEnemy != 0){
-			processGame(9);
+			processGame((int)MissionEndState.runoutammo);
 			notupdate = true;
 		}
 	}
@@ -295,8 +295,7 @@ public class Mission3Manage : MonoBehaviour {
 		// UI.
 		if(MainGameInfo.missionend)
 			return;
-		// The int must match a MissionEndState value. As used in this file, 1 is the boss dying, 7
-		// is all guards down, 8 is time running out and 9 is ammo running out.
+		// The int must match a MissionEndState value.
 		MissionEndState mstate = (MissionEndState)msendstate;
 
 		player.GetComponent<FPSInputController>().enabled = false;

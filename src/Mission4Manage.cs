@@ -157,7 +157,7 @@ public class Mission4Manage : MonoBehaviour {
 		}
 		
 		if(name==boss.transform.root.name){
-			processGame(1);
+			processGame((int)MissionEndState.fail_enemyEscaped);
 		}
 		UILeftEnemy.text = MainGameInfo.LeftEnemy.ToString();		
 	}
@@ -180,7 +180,7 @@ public class Mission4Manage : MonoBehaviour {
 				Utime.text = temp.ToString();
 				leftmissiontime -= Time.deltaTime;
 				if(leftmissiontime <=0){
-					processGame(8);
+					processGame((int)MissionEndState.time_over);
 					// Stops all further Update work after a timeout, including the all-dead check
 					// below.
 					notupdate = true;
@@ -191,15 +191,15 @@ public class Mission4Manage : MonoBehaviour {
 		
 		if( MainGameInfo.LeftEnemy == 0){
 			// The result is a success only if all three guards have shootstate true. A single
-			// false gives state 3.
+			// false gives fail_NotAllEnemyHeadshot.
 			bool allzombieflag = true;
 			for(int i=0; i<3; i++)
 				allzombieflag &= guardmansDeadState[i];
 			if(allzombieflag){
-				processGame(6);
+				processGame((int)MissionEndState.success_allEnemyheadshot);
 			}
 			else{
-				processGame(3);
+				processGame((int)MissionEndState.fail_NotAllEnemyHeadshot);
 			}
 			// Update stops here, so the clock and alarm do not run on the result screen.
 			notupdate = true;
@@ -295,7 +295,7 @@ public class Mission4Manage : MonoBehaviour {
 		// mission fails.
 		yield return new WaitForSeconds(1.5f);
 		if( MainGameInfo.LeftBullet == 0 && MainGameInfo.LeftEnemy != 0){
-			processGame(9);
+			processGame((int)MissionEndState.runoutammo);
 			notupdate = true;
 		}
 	}

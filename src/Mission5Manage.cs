@@ -178,11 +178,11 @@ public class Mission5Manage : MonoBehaviour
                 break;
             }
         }
-        // The boss is matched by root name, not parent name, and ends the mission with outcome 1
+        // The boss is matched by root name, not parent name, and ends the mission as an escape
         // regardless of how many guards remain.
         if (str == this.boss.transform.root.name)
         {
-            this.processGame(1);
+            this.processGame((int)GlobalInfo.MissionEndState.fail_enemyEscaped);
         }
         this.UILeftEnemy.text = GlobalInfo.MainGameInfo.LeftEnemy.ToString();
         return;
@@ -220,7 +220,7 @@ public class Mission5Manage : MonoBehaviour
                 this.leftmissiontime = this.leftmissiontime - Time.deltaTime;
                 if (this.leftmissiontime <= 0f)
                 {
-                    this.processGame(8);
+                    this.processGame((int)GlobalInfo.MissionEndState.time_over);
                     // Stops all further Update work, including the win checks, once time runs out.
                     this.notupdate = true;
                 }
@@ -233,16 +233,16 @@ public class Mission5Manage : MonoBehaviour
             for (i = 0; i < this.guardmans.Length; i++)
             {
                 // All-headshot win needs every guard's recorded shootstate true; a single guard
-                // killed without it turns LeftEnemy reaching 0 into outcome 7 instead of 6.
+                // killed without it turns LeftEnemy reaching 0 into success_cleared instead.
                 flag1 = flag1 & this.guardmansDeadState[i];
             }
             if (flag1)
             {
-                this.processGame(6);
+                this.processGame((int)GlobalInfo.MissionEndState.success_allEnemyheadshot);
             }
             else
             {
-                this.processGame(7);
+                this.processGame((int)GlobalInfo.MissionEndState.success_cleared);
             }
             this.notupdate = true;
         }
@@ -370,14 +370,13 @@ public class Mission5Manage : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
         if (GlobalInfo.MainGameInfo.LeftBullet == 0 && GlobalInfo.MainGameInfo.LeftEnemy != 0)
         {
-            this.processGame(9);
+            this.processGame((int)GlobalInfo.MissionEndState.runoutammo);
             this.notupdate = true;
         }
     }
 
     /// <summary>
-    /// msendstate is cast to MissionEndState; the numbers passed elsewhere in this class (1, 6, 7,
-    /// 8, 9) must stay aligned with that enum's order.
+    /// msendstate is cast to MissionEndState.
     /// </summary>
     public void processGame(int msendstate)
     {

@@ -294,8 +294,7 @@ public class MissionEightManage : MonoBehaviour
 				}
 				if (this.leftmissiontime <= 0f)
 				{
-					// Code 8 is cast to MissionEndState in processGame.
-					this.processGame(8);
+					this.processGame((int)GlobalInfo.MissionEndState.time_over);
 					this.notupdate = true;
 				}
 			}
@@ -304,7 +303,7 @@ public class MissionEightManage : MonoBehaviour
 		if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
 		{
 			// Starting from true, one guard that was not shot the headshot way turns a win into
-			// code 7 instead of 6.
+			// success_cleared instead of success_allEnemyheadshot.
 			bool flag = true;
 			for (int i = 0; i < this.guardmans.Length; i++)
 			{
@@ -312,11 +311,11 @@ public class MissionEightManage : MonoBehaviour
 			}
 			if (flag)
 			{
-				this.processGame(6);
+				this.processGame((int)GlobalInfo.MissionEndState.success_allEnemyheadshot);
 			}
 			else
 			{
-				this.processGame(7);
+				this.processGame((int)GlobalInfo.MissionEndState.success_cleared);
 			}
 			this.notupdate = true;
 		}
@@ -429,7 +428,7 @@ public class MissionEightManage : MonoBehaviour
 		yield return new WaitForSeconds(1.5f);
 		if (GlobalInfo.MainGameInfo.LeftBullet == 0 && GlobalInfo.MainGameInfo.LeftEnemy != 0)
 		{
-			this.processGame(9);
+			this.processGame((int)GlobalInfo.MissionEndState.runoutammo);
 			this.notupdate = true;
 		}
 		yield break;
