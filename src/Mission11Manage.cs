@@ -274,18 +274,18 @@ public class Mission11Manage : MonoBehaviour
         // here.
         switch (commandNo)
         {
-            case 0:
+            case (int)GlobalInfo.CommandType.MOVE_TO_PATH:
                 rand = Random.Range(0, 2);
                 if (rand == 0)
                 {
-                    tempcommand.pathType = 1;
-                    tempcommand.commandNo = 1;
+                    tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
+                    tempcommand.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
                     tempcommand.pathNo = 0;
                 }
                 else
                 {
-                    tempcommand.pathType = 1;
-                    tempcommand.commandNo = 1;
+                    tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
+                    tempcommand.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
                     tempcommand.pathNo = 1;
                 }
                 // DontRequireReceiver means a unit without doCommand is silently skipped.
@@ -298,7 +298,7 @@ public class Mission11Manage : MonoBehaviour
         // Only units past command 0 get a new path here. The unit's current path plus a coin flip
         // pick the next one: from 0 or 1 it goes to 2 or 0, from 2 to 3 or 0, and from 3 to 2 or
         // 1. A pathNo outside 0 to 3 gets no command.
-        if (commandNo != 0)
+        if (commandNo != (int)GlobalInfo.CommandType.MOVE_TO_PATH)
         {
             rand = Random.Range(0, 4);
             while (pathNo == rand)
@@ -310,12 +310,12 @@ public class Mission11Manage : MonoBehaviour
                 case 0:
                     if (rand2 == 0)
                     {
-                        tempcommand.pathType = 1;
+                        tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                         tempcommand.pathNo = 2;
                     }
                     else
                     {
-                        tempcommand.pathType = 1;
+                        tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                         tempcommand.pathNo = 0;
                     }
 
@@ -325,12 +325,12 @@ public class Mission11Manage : MonoBehaviour
                 case 1:
                     if (rand2 == 0)
                     {
-                        tempcommand.pathType = 1;
+                        tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                         tempcommand.pathNo = 2;
                     }
                     else
                     {
-                        tempcommand.pathType = 1;
+                        tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                         tempcommand.pathNo = 0;
                     }
 
@@ -339,12 +339,12 @@ public class Mission11Manage : MonoBehaviour
                 case 2:
                     if (rand2 == 0)
                     {
-                        tempcommand.pathType = 1;
+                        tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                         tempcommand.pathNo = 3;
                     }
                     else
                     {
-                        tempcommand.pathType = 1;
+                        tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                         tempcommand.pathNo = 0;
                     }
                     terror.SendMessage("doCommand", tempcommand, SendMessageOptions.DontRequireReceiver);
@@ -352,12 +352,12 @@ public class Mission11Manage : MonoBehaviour
                 case 3:
                     if (rand2 == 0)
                     {
-                        tempcommand.pathType = 1;
+                        tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                         tempcommand.pathNo = 2;
                     }
                     else
                     {
-                        tempcommand.pathType = 1;
+                        tempcommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                         tempcommand.pathNo = 1;
                     }
                     terror.SendMessage("doCommand", tempcommand, SendMessageOptions.DontRequireReceiver);

@@ -217,16 +217,16 @@ public class Mission4Manage : MonoBehaviour {
 		AICommand newcommand = new AICommand();
 		
 		switch(commandNO){
-		case 0:
+		case (int)CommandType.MOVE_TO_PATH:
 			// For the first command, the path is 0 or 1 and the next command number is set to 1.
 			tpathNO = UnityEngine.Random.Range(0,2);
 			if(tpathNO==0){
-				newcommand.pathType = 1;
-				newcommand.commandNo = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
+				newcommand.commandNo = (int)CommandType.DOUNTIL_FINDENEMY;
 				newcommand.pathNo = 0;
 			}else{
-				newcommand.pathType = 1;
-				newcommand.commandNo = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
+				newcommand.commandNo = (int)CommandType.DOUNTIL_FINDENEMY;
 				newcommand.pathNo = 1;
 			}
 			terror.SendMessage("doCommand", newcommand, SendMessageOptions.DontRequireReceiver);
@@ -237,7 +237,7 @@ public class Mission4Manage : MonoBehaviour {
 			
 		}
 		
-		if(commandNO==0)
+		if(commandNO==(int)CommandType.MOVE_TO_PATH)
 			return;
 		
 		// tpathNO is redrawn until it differs from pathno, but the switch below ignores it.
@@ -249,40 +249,40 @@ public class Mission4Manage : MonoBehaviour {
 		switch(pathno){
 		case 0:
 			if(randomind == 0){
-				newcommand.pathType = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
 				newcommand.pathNo = 2;
 			}else{
-				newcommand.pathType = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
 				newcommand.pathNo = 0;
 			}
 			terror.SendMessage("doCommand", newcommand, SendMessageOptions.DontRequireReceiver);
 			break;
 		case 1:
 			if(randomind == 0){
-				newcommand.pathType = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
 				newcommand.pathNo = 2;
 			}else{
-				newcommand.pathType = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
 				newcommand.pathNo = 0;
 			}
 			terror.SendMessage("doCommand", newcommand, SendMessageOptions.DontRequireReceiver);
 			break;
 		case 2:
 			if(randomind == 0){
-				newcommand.pathType = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
 				newcommand.pathNo = 3;
 			}else{
-				newcommand.pathType = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
 				newcommand.pathNo = 0;
 			}
 			terror.SendMessage("doCommand", newcommand, SendMessageOptions.DontRequireReceiver);
 			break;
 		case 3:
 			if(randomind == 0){
-				newcommand.pathType = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
 				newcommand.pathNo = 2;
 			}else{
-				newcommand.pathType = 1;
+				newcommand.pathType = (int)PathType.PATROL_PATH;
 				newcommand.pathNo = 1;
 			}
 			terror.SendMessage("doCommand", newcommand, SendMessageOptions.DontRequireReceiver);

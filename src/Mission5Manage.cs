@@ -264,22 +264,22 @@ public class Mission5Manage : MonoBehaviour
 
         // A guard finishing its first command (number 0) is sent randomly onto path 0 or path 1 as
         // command 1, then the method returns.
-        if (curcommandNO == 0)
+        if (curcommandNO == (int)GlobalInfo.CommandType.MOVE_TO_PATH)
         {
             num3 = UnityEngine.Random.Range(0, 2);
             if (num3 == 0)
             {
                 aICommand = new GlobalInfo.AICommand();
-                aICommand.pathType = 1;
-                aICommand.commandNo = 1;
+                aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
+                aICommand.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
                 aICommand.pathNo = 0;
 
             }
             else
             {
                 aICommand = new GlobalInfo.AICommand();
-                aICommand.pathType = 1;
-                aICommand.commandNo = 1;
+                aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
+                aICommand.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
                 aICommand.pathNo = 1;
             }
             terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
@@ -291,7 +291,7 @@ public class Mission5Manage : MonoBehaviour
             // advancing the guard's current number.
             aICommand.commandNo++;
         }
-        if (curcommandNO == 0)
+        if (curcommandNO == (int)GlobalInfo.CommandType.MOVE_TO_PATH)
         {
             return;
         }
@@ -309,12 +309,12 @@ public class Mission5Manage : MonoBehaviour
             case 0:
                 if (num1 == 0)
                 {
-                    aICommand.pathType = 1;
+                    aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 2;
                 }
                 else
                 {
-                    aICommand.pathType = 1;
+                    aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 0;
                 }
                 terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
@@ -322,12 +322,12 @@ public class Mission5Manage : MonoBehaviour
             case 1:
                 if (num1 == 0)
                 {
-                    aICommand.pathType = 1;
+                    aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 2;
                 }
                 else
                 {
-                    aICommand.pathType = 1;
+                    aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 0;
                 }
                 terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
@@ -335,12 +335,12 @@ public class Mission5Manage : MonoBehaviour
             case 2:
                 if (num1 == 0)
                 {
-                    aICommand.pathType = 1;
+                    aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 3;
                 }
                 else
                 {
-                    aICommand.pathType = 1;
+                    aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 0;
                 }
                 terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
@@ -348,12 +348,12 @@ public class Mission5Manage : MonoBehaviour
             case 3:
                 if (num1 == 0)
                 {
-                    aICommand.pathType = 1;
+                    aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 2;
                 }
                 else
                 {
-                    aICommand.pathType = 1;
+                    aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 1;
                 }
                 terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);

@@ -332,19 +332,19 @@ public class MissionEightManage : MonoBehaviour
 		int i = 0;
 		int num2 = UnityEngine.Random.Range(0, 2);
 		GlobalInfo.AICommand info = default(GlobalInfo.AICommand);
-		if (curcommandNO == 0)
+		if (curcommandNO == (int)GlobalInfo.CommandType.MOVE_TO_PATH)
 		{
 			i = UnityEngine.Random.Range(0, 2);
 			if (i == 0)
 			{
-				info.pathType = 1;
-				info.commandNo = 1;
+				info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
+				info.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
 				info.pathNo = 0;
 			}
 			else
 			{
-				info.pathType = 1;
-				info.commandNo = 1;
+				info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
+				info.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
 				info.pathNo = 1;
 			}
 			terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
@@ -354,7 +354,7 @@ public class MissionEightManage : MonoBehaviour
 			// info starts at default, so this sets commandNo to 1, not current + 1.
 			info.commandNo++;
 		}
-		if (curcommandNO != 0)
+		if (curcommandNO != (int)GlobalInfo.CommandType.MOVE_TO_PATH)
 		{
 			// This draws from 0–3 until the result differs from the current path. The result is
 			// not used by the switch that follows.
@@ -366,12 +366,12 @@ public class MissionEightManage : MonoBehaviour
 			case 0:
 				if (num2 == 0)
 				{
-					info.pathType = 1;
+					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 2;
 				}
 				else
 				{
-					info.pathType = 1;
+					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 0;
 				}
 				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
@@ -379,12 +379,12 @@ public class MissionEightManage : MonoBehaviour
 			case 1:
 				if (num2 == 0)
 				{
-					info.pathType = 1;
+					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 2;
 				}
 				else
 				{
-					info.pathType = 1;
+					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 0;
 				}
 				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
@@ -392,12 +392,12 @@ public class MissionEightManage : MonoBehaviour
 			case 2:
 				if (num2 == 0)
 				{
-					info.pathType = 1;
+					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 3;
 				}
 				else
 				{
-					info.pathType = 1;
+					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 0;
 				}
 				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
@@ -405,12 +405,12 @@ public class MissionEightManage : MonoBehaviour
 			case 3:
 				if (num2 == 0)
 				{
-					info.pathType = 1;
+					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 2;
 				}
 				else
 				{
-					info.pathType = 1;
+					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 1;
 				}
 				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);

@@ -405,18 +405,18 @@ public class MultiMissionManager : MonoBehaviour {
 		GlobalInfo.AICommand aiCommand=new GlobalInfo.AICommand();
 		switch (behaviorType)
 		{
-		case 0:
+		case (int)GlobalInfo.CommandType.MOVE_TO_PATH:
 			random=Random.Range(0,2);
 			if(random==0)
 			{
-				aiCommand.pathType=1;
-				aiCommand.commandNo=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
+				aiCommand.commandNo=(int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
 				aiCommand.pathNo=0;
 			}
 			else
 			{
-				aiCommand.pathType=1;
-				aiCommand.commandNo=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
+				aiCommand.commandNo=(int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
 				aiCommand.pathNo=1;
 				
 			}
@@ -429,7 +429,7 @@ public class MultiMissionManager : MonoBehaviour {
 		
 		// A behaviorType of 0 has already received its command above. Any pathType outside 0 to 3
 		// below sends no command.
-		if(behaviorType == 0)
+		if(behaviorType == (int)GlobalInfo.CommandType.MOVE_TO_PATH)
 		{
 			return;
 		}
@@ -445,12 +445,12 @@ public class MultiMissionManager : MonoBehaviour {
 		case 0://cross01 rotateFL01-R
 			if(left_right==0)
 			{
-				aiCommand.pathType=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
 				aiCommand.pathNo=2;
 			}
 			else
 			{
-				aiCommand.pathType=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
 				aiCommand.pathNo=0;
 			}
 			terror.SendMessage("doCommand",aiCommand,SendMessageOptions.DontRequireReceiver);
@@ -458,12 +458,12 @@ public class MultiMissionManager : MonoBehaviour {
 		case 1://cross02  ct-ct-T03-R
 			if(left_right==0)
 			{
-				aiCommand.pathType=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
 				aiCommand.pathNo=2;
 			}
 			else
 			{
-				aiCommand.pathType=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
 				aiCommand.pathNo=0;
 			}
 			terror.SendMessage("doCommand",aiCommand,SendMessageOptions.DontRequireReceiver);
@@ -471,12 +471,12 @@ public class MultiMissionManager : MonoBehaviour {
 		case 2://rotateFL01-R cross 01
 			if(left_right==0)
 			{
-				aiCommand.pathType=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
 				aiCommand.pathNo=3;
 			}
 			else
 			{
-				aiCommand.pathType=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
 				aiCommand.pathNo=0;
 			}
 			terror.SendMessage("doCommand",aiCommand,SendMessageOptions.DontRequireReceiver);
@@ -484,12 +484,12 @@ public class MultiMissionManager : MonoBehaviour {
 		case 3://rotateFL03-R cross 05
 			if(left_right==0)
 			{
-				aiCommand.pathType=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
 				aiCommand.pathNo=2;
 			}
 			else
 			{
-				aiCommand.pathType=1;
+				aiCommand.pathType=(int)GlobalInfo.PathType.PATROL_PATH;
 				aiCommand.pathNo=1;
 			}
 			terror.SendMessage("doCommand",aiCommand,SendMessageOptions.DontRequireReceiver);

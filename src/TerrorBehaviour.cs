@@ -382,8 +382,8 @@ public class TerrorBehaviour : MonoBehaviour {
 		{
 			waypointId=0;
 			
-		// goBack uses the path list of type 0 and then behaves as a hide path at its end.
-		SetWaypoints(command.pathNo, 0);
+		// goBack uses the runaway path list and then behaves as a hide path at its end.
+		SetWaypoints(command.pathNo, GlobalInfo.TPathType.Runaway);
 			currentPathType=(int)GlobalInfo.TPathType.Hide;
 			animation.CrossFade("Walk");
 			StartCoroutine("movealongPathandTakeAction");
