@@ -46,19 +46,13 @@ public class Mission5Manage : MonoBehaviour
     public PathManager[] solpaths;
     public GameObject alarmObject;
 
-    public Mission5Manage()
-    {
-    }
-
     private void Start()
     {
-        int length;
-        int i;
-        length = this.guardmans.Length;
+        int length = this.guardmans.Length;
         this.guardmansAliveState = new bool[length];
         this.guardmansDeadState = new bool[length];
         this.guardnames = new string[length];
-        for (i = 0; i < this.guardmans.Length; i++)
+        for (int i = 0; i < this.guardmans.Length; i++)
         {
             // Guards are identified by their parent's name, because DeadResult receives only a
             // name; every guard needs a parent transform.
@@ -91,11 +85,9 @@ public class Mission5Manage : MonoBehaviour
 
     public void EnableAIFSMS()
     {
-        PlayMakerFSM playMakerFSM;
-        int i;
-        for (i = 0; i < this.guardmans.Length; i++)
+        for (int i = 0; i < this.guardmans.Length; i++)
         {
-            playMakerFSM = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.guardmans[i].transform.parent.gameObject, "AIFSM");
+            PlayMakerFSM playMakerFSM = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.guardmans[i].transform.parent.gameObject, "AIFSM");
             playMakerFSM.enabled = true;
         }
     }
@@ -106,8 +98,6 @@ public class Mission5Manage : MonoBehaviour
     /// </summary>
     public void AIactionStart()
     {
-        PlayMakerFSM playMakerFSM;
-        int i;
         if (this.actionStarted)
         {
             return;
@@ -115,9 +105,9 @@ public class Mission5Manage : MonoBehaviour
         this.actionStarted = true;
        
         this.alarmObject.SetActive(true);
-        for (i = 0; i < this.guardmans.Length; i++)
+        for (int i = 0; i < this.guardmans.Length; i++)
         {
-            playMakerFSM = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.guardmans[i].transform.parent.gameObject, "AIFSM");
+            PlayMakerFSM playMakerFSM = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.guardmans[i].transform.parent.gameObject, "AIFSM");
             playMakerFSM.SendEvent("SetActionStart");
         }
         // Hides the alarm bar's parent once the alarm has fired; Update stops filling it because
@@ -127,9 +117,7 @@ public class Mission5Manage : MonoBehaviour
 
     public void playbuttonrelease()
     {
-        AudioSource component;
-        component = base.GetComponent<AudioSource>();
-        component.enabled = GlobalInfo.MainGameInfo.musicFlag;
+        this.GetComponent<AudioSource>().enabled = GlobalInfo.MainGameInfo.musicFlag;
         this.exhibitoncamera.SetActive(false);
         this.MissionBriefUI.SetActive(false);
         this.player.SetActive(true);
@@ -147,52 +135,46 @@ public class Mission5Manage : MonoBehaviour
 
     public void DeadResult(GlobalInfo.DeadEnemyResult res)
     {
-        int i;
         // Kills reported after the count reaches 0 are ignored, so LeftEnemy never goes negative.
         if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
         {
             return;
         }
-        string str = res.name;
+        string name = res.name;
         // On SixthStage, the arrows appear when the first guard in the array dies, whether or not
         // the shot is recorded.
         if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.SixthStage &&
             res.name == this.guardnames[0])
         {
-            for (i = 0; i < this.arrows.Length; i++)
+            for (int i = 0; i < this.arrows.Length; i++)
             {
                 this.arrows[i].SetActive(true);
             }
         }
-        bool state = res.shootstate;
-        int c;
+        bool shootstate = res.shootstate;
         // Only the first guard whose parent name matches is counted; guards sharing a parent name
         // would leave later entries alive and LeftEnemy too high.
-        for (c = 0; c < this.guardmans.Length; c++)
+        for (int i = 0; i < this.guardmans.Length; i++)
         {
-            if (str == this.guardnames[c])
+            if (name == this.guardnames[i])
             {
-                this.guardmansDeadState[c] = state;
-                this.guardmansAliveState[c] = false;
+                this.guardmansDeadState[i] = shootstate;
+                this.guardmansAliveState[i] = false;
                 GlobalInfo.MainGameInfo.LeftEnemy--;
                 break;
             }
         }
         // The boss is matched by root name, not parent name, and ends the mission as an escape
         // regardless of how many guards remain.
-        if (str == this.boss.transform.root.name)
+        if (name == this.boss.transform.root.name)
         {
             this.processGame((int)GlobalInfo.MissionEndState.fail_enemyEscaped);
         }
         this.UILeftEnemy.text = GlobalInfo.MainGameInfo.LeftEnemy.ToString();
-        return;
     }
 
     public void Update()
     {
-        int num;
-        int i;
-        bool flag1;
         if (this.notupdate)
         {
             return;
@@ -201,10 +183,9 @@ public class Mission5Manage : MonoBehaviour
         {
             if (!this.actionStarted)
             {
-                UISprite fillAmount = this.alarm;
                 // The bar fills at 0.1 per second, so the alarm fires 10 seconds after the player
                 // becomes active unless something triggers it first.
-                fillAmount.fillAmount += Time.deltaTime * 0.1f;
+                this.alarm.fillAmount += Time.deltaTime * 0.1f;
                 if (this.alarm.fillAmount >= 1f)
                 {
                     Handheld.Vibrate();
@@ -215,9 +196,8 @@ public class Mission5Manage : MonoBehaviour
             {
                 // The label shows the truncated seconds left before this frame's subtraction, e.g.
                 // 49.7 shows "49".
-                num = (int)this.leftmissiontime;
-                this.Utime.text = num.ToString();
-                this.leftmissiontime = this.leftmissiontime - Time.deltaTime;
+                this.Utime.text = ((int)this.leftmissiontime).ToString();
+                this.leftmissiontime -= Time.deltaTime;
                 if (this.leftmissiontime <= 0f)
                 {
                     this.processGame((int)GlobalInfo.MissionEndState.time_over);
@@ -229,14 +209,14 @@ public class Mission5Manage : MonoBehaviour
         // Once LeftEnemy hits 0 the mission ends and notupdate stops Update, alarm included.
         if (GlobalInfo.MainGameInfo.LeftEnemy == 0)
         {
-            flag1 = true;
-            for (i = 0; i < this.guardmans.Length; i++)
+            bool allHeadshot = true;
+            for (int i = 0; i < this.guardmans.Length; i++)
             {
                 // All-headshot win needs every guard's recorded shootstate true; a single guard
                 // killed without it turns LeftEnemy reaching 0 into success_cleared instead.
-                flag1 = flag1 & this.guardmansDeadState[i];
+                allHeadshot &= this.guardmansDeadState[i];
             }
-            if (flag1)
+            if (allHeadshot)
             {
                 this.processGame((int)GlobalInfo.MissionEndState.success_allEnemyheadshot);
             }
@@ -246,30 +226,25 @@ public class Mission5Manage : MonoBehaviour
             }
             this.notupdate = true;
         }
-        return;
     }
 
     public void FinishCommand(GameObject terror)
     {
-        int curcommandNO;
-        int curpathNO;
-        int num1;
-        GlobalInfo.AICommand aICommand;
-        curcommandNO = terror.GetComponent<TerrorBehaviour>().getCurcommandNO();
-        curpathNO = terror.GetComponent<TerrorBehaviour>().getCurpathNO();
-        int num3 = 0;
+        int curcommandNO = terror.GetComponent<TerrorBehaviour>().getCurcommandNO();
+        int curpathNO = terror.GetComponent<TerrorBehaviour>().getCurpathNO();
+        int randomPath = 0;
+        GlobalInfo.AICommand aICommand = new GlobalInfo.AICommand();
 
         // Chosen up front; used only on the branch for follow-up commands after the first one.
-        num1 = UnityEngine.Random.Range(0, 2);
+        int randomtrans = UnityEngine.Random.Range(0, 2);
 
         // A guard finishing its first command (number 0) is sent randomly onto path 0 or path 1 as
         // command 1, then the method returns.
         if (curcommandNO == (int)GlobalInfo.CommandType.MOVE_TO_PATH)
         {
-            num3 = UnityEngine.Random.Range(0, 2);
-            if (num3 == 0)
+            randomPath = UnityEngine.Random.Range(0, 2);
+            if (randomPath == 0)
             {
-                aICommand = new GlobalInfo.AICommand();
                 aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                 aICommand.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
                 aICommand.pathNo = 0;
@@ -277,7 +252,6 @@ public class Mission5Manage : MonoBehaviour
             }
             else
             {
-                aICommand = new GlobalInfo.AICommand();
                 aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                 aICommand.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
                 aICommand.pathNo = 1;
@@ -286,7 +260,6 @@ public class Mission5Manage : MonoBehaviour
         }
         else
         {
-            aICommand = new GlobalInfo.AICommand();
             // The new command starts from default values, so this makes commandNo 1 rather than
             // advancing the guard's current number.
             aICommand.commandNo++;
@@ -299,15 +272,15 @@ public class Mission5Manage : MonoBehaviour
         // switch below.
         do
         {
-            num3 = UnityEngine.Random.Range(0, 4);
+            randomPath = UnityEngine.Random.Range(0, 4);
         }
-        while (curpathNO == num3);
-        // Next path depends on the current path plus the coin flip num1: paths 0 and 1 go to 2 or
-        // 0, path 2 to 3 or 0, path 3 to 2 or 1. Any other path sends no command.
+        while (curpathNO == randomPath);
+        // Next path depends on the current path plus the coin flip randomtrans: paths 0 and 1 go to
+        // 2 or 0, path 2 to 3 or 0, path 3 to 2 or 1. Any other path sends no command.
         switch (curpathNO)
         {
             case 0:
-                if (num1 == 0)
+                if (randomtrans == 0)
                 {
                     aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 2;
@@ -320,7 +293,7 @@ public class Mission5Manage : MonoBehaviour
                 terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
                 break;
             case 1:
-                if (num1 == 0)
+                if (randomtrans == 0)
                 {
                     aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 2;
@@ -333,7 +306,7 @@ public class Mission5Manage : MonoBehaviour
                 terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
                 break;
             case 2:
-                if (num1 == 0)
+                if (randomtrans == 0)
                 {
                     aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 3;
@@ -346,7 +319,7 @@ public class Mission5Manage : MonoBehaviour
                 terror.SendMessage("doCommand", aICommand, SendMessageOptions.DontRequireReceiver);
                 break;
             case 3:
-                if (num1 == 0)
+                if (randomtrans == 0)
                 {
                     aICommand.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
                     aICommand.pathNo = 2;
@@ -380,19 +353,13 @@ public class Mission5Manage : MonoBehaviour
     /// </summary>
     public void processGame(int msendstate)
     {
-        GlobalInfo.MissionEndState state;
-        string str;
-        int c;
-        int d;
-        int e;
-        int g;
         // Only the first outcome counts; every later call returns here, so the end screen and
         // saved progress are set once.
         if (GlobalInfo.MainGameInfo.missionend)
         {
             return;
         }
-        state = (GlobalInfo.MissionEndState)msendstate;
+        GlobalInfo.MissionEndState state = (GlobalInfo.MissionEndState)msendstate;
         // Player controls, gun and boss AI are frozen before any outcome-specific handling.
         this.player.GetComponent<FPSInputController>().enabled = false;
         this.player.GetComponent<TouchController>().enabled = false;
@@ -400,7 +367,7 @@ public class Mission5Manage : MonoBehaviour
         this.boss.GetComponent<BossBehaviour>().enabled = false;
         this.player.GetComponent<FPSController>().enabled = false;
         alarmObject.SetActive(false);
-        str = string.Empty;
+        string output = string.Empty;
         if (this.player)
         {
             this.player.GetComponent<FPSInputController>().enabled = false;
@@ -410,18 +377,18 @@ public class Mission5Manage : MonoBehaviour
         switch (state)
         {
             case GlobalInfo.MissionEndState.fail_NotAllEnemyHeadshot:
-                str = "Head Shots Missed";
+                output = "Head Shots Missed";
                 this.topButtons.SetActive(false);
                 this.levelFail.SetActive(true);
                 AdmobAd.Instance().LoadInterstitialAd(false);
                 break;
 
             case GlobalInfo.MissionEndState.fail_playerdead:
-                str = "Failed";
+                output = "Failed";
                 this.boss.transform.parent.gameObject.SetActive(false);
-                for (c = 0; c < this.guardmans.Length; c++)
+                for (int i = 0; i < this.guardmans.Length; i++)
                 {
-                    this.guardmans[c].transform.parent.gameObject.SetActive(false);
+                    this.guardmans[i].transform.parent.gameObject.SetActive(false);
                 }
                 this.topButtons.SetActive(false);
                 this.levelFail.SetActive(true);
@@ -429,32 +396,32 @@ public class Mission5Manage : MonoBehaviour
                 break;
 
             case GlobalInfo.MissionEndState.fail_enemyEscaped:
-                str = "Enemy Escaped!";
-                this.appendixfail.text = str;
+                output = "Enemy Escaped!";
+                this.appendixfail.text = output;
                 this.topButtons.SetActive(false);
                 this.levelFail.SetActive(true);
                 this.boss.GetComponent<BossBehaviour>().enabled = false;
-                for (d = 0; d < this.guardmans.Length; d++)
+                for (int i = 0; i < this.guardmans.Length; i++)
                 {
-                    this.guardmans[d].transform.parent.gameObject.SetActive(false);
+                    this.guardmans[i].transform.parent.gameObject.SetActive(false);
                 }
                 AdmobAd.Instance().LoadInterstitialAd(false);
                 break;
 
             case GlobalInfo.MissionEndState.fail_killhostage:
-                str = "Civilain have died";
+                output = "Civilain have died";
             
                 break;
 
             case GlobalInfo.MissionEndState.fail_hostagekillbyenemy:
-                str = "Civilain have died";
+                output = "Civilain have died";
                 break;
 
             case GlobalInfo.MissionEndState.success_allEnemyheadshot:
-                str = "Excellent!\n Good job";
+                output = "Excellent!\n Good job";
                 // The clear screen appears 1.5 seconds later through doActiveClear, while the fail
                 // screens show immediately.
-                base.Invoke("doActiveClear", 1.5f);
+                Invoke("doActiveClear", 1.5f);
                 // MaxLevel only ever grows: clearing level index n stores at least n + 1, so
                 // replaying an earlier level never lowers it.
                 PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1));
@@ -462,32 +429,32 @@ public class Mission5Manage : MonoBehaviour
                 break;
 
             case GlobalInfo.MissionEndState.success_cleared:
-                str = "Congratulations!\n Good job";
-                base.Invoke("doActiveClear", 1.5f);
+                output = "Congratulations!\n Good job";
+                Invoke("doActiveClear", 1.5f);
 
                 PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1));
                 GlobalInfo.MainGameInfo.maxLevelIndex = Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)GlobalInfo.MainGameInfo.currentLevel + 1);
                 break;
 
             case GlobalInfo.MissionEndState.time_over:
-                str = "Time Over";
+                output = "Time Over";
                 this.boss.transform.parent.gameObject.SetActive(false);
-                for (e = 0; e < this.guardmans.Length; e++)
+                for (int i = 0; i < this.guardmans.Length; i++)
                 {
-                    this.guardmans[e].transform.parent.gameObject.SetActive(false);
+                    this.guardmans[i].transform.parent.gameObject.SetActive(false);
                 }
-                this.appendixfail.text = str;
+                this.appendixfail.text = output;
                 this.topButtons.SetActive(false);
                 this.levelFail.SetActive(true);
                 AdmobAd.Instance().LoadInterstitialAd(false);
                 break;
 
             case GlobalInfo.MissionEndState.runoutammo:
-                str = "Out of Ammo";
+                output = "Out of Ammo";
                 this.boss.transform.parent.gameObject.SetActive(false);
-                for (g = 0; g < this.guardmans.Length; g++)
+                for (int i = 0; i < this.guardmans.Length; i++)
                 {
-                    this.guardmans[g].transform.parent.gameObject.SetActive(false);
+                    this.guardmans[i].transform.parent.gameObject.SetActive(false);
                 }
                 this.topButtons.SetActive(false);
                 this.levelFail.SetActive(true);
@@ -499,8 +466,8 @@ public class Mission5Manage : MonoBehaviour
           
         }
         // Both labels get the same text so whichever screen is shown carries the outcome message.
-        this.appendixsuccess.text = str;
-        this.appendixfail.text = str;
+        this.appendixsuccess.text = output;
+        this.appendixfail.text = output;
         this.pausebutton.SetActive(false);
         GlobalInfo.MainGameInfo.missionend = true;
     }
