@@ -102,10 +102,10 @@ public class MissionEightManage : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		int assumeFinalArrayLen = this.guardmans.Length;
-		this.guardmansAliveState = new bool[assumeFinalArrayLen];
-		this.guardmansDeadState = new bool[assumeFinalArrayLen];
-		this.guardnames = new string[assumeFinalArrayLen];
+		int length = this.guardmans.Length;
+		this.guardmansAliveState = new bool[length];
+		this.guardmansDeadState = new bool[length];
+		this.guardnames = new string[length];
 		for (int i = 0; i < this.guardmans.Length; i++)
 		{
 			this.guardnames[i] = this.guardmans[i].transform.parent.name;
@@ -163,8 +163,8 @@ public class MissionEightManage : MonoBehaviour
 		}
 		// The alarm bar is hidden once action starts, so Update stops filling it.
 		this.alarm.transform.parent.gameObject.SetActive(false);
-		PlayMakerFSM fsmByName7 = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.boss.transform.parent.gameObject, "BossFSM");
-		fsmByName7.SendEvent("SetActionStart");
+		PlayMakerFSM bossFsm = GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(this.boss.transform.parent.gameObject, "BossFSM");
+		bossFsm.SendEvent("SetActionStart");
 		this.AlarmObject.SetActive(true);
 	}
 
@@ -198,9 +198,9 @@ public class MissionEightManage : MonoBehaviour
 		// resumes it.
 		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.tenthStage)
 		{
-			int num = UnityEngine.Random.Range(0, this.paths.Length);
-			this.boss.GetComponent<navMove>().SetPath(this.paths[num]);
-			if (num == 0)
+			int pathIndex = UnityEngine.Random.Range(0, this.paths.Length);
+			this.boss.GetComponent<navMove>().SetPath(this.paths[pathIndex]);
+			if (pathIndex == 0)
 			{
 				this.boss.GetComponent<navMove>().SetDelay(3, 1f);
 			}
@@ -223,39 +223,39 @@ public class MissionEightManage : MonoBehaviour
 		{
 			return;
 		}
-		int num = 0;
+		int guardIndex = 0;
 		// shootstate records whether the kill counts toward the all-headshot result checked in
 		// Update.
-		bool flag = res.shootstate;
-		string b = res.name;
+		bool shootstate = res.shootstate;
+		string name = res.name;
 		for (int i = 0; i < this.guardmans.Length; i++)
 		{
-			if (b == this.guardnames[i])
+			if (name == this.guardnames[i])
 			{
-				this.guardmansDeadState[i] = flag;
+				this.guardmansDeadState[i] = shootstate;
 				this.guardmansAliveState[i] = false;
 				GlobalInfo.MainGameInfo.LeftEnemy--;
-				num = i;
+				guardIndex = i;
 				break;
 			}
 		}
 		// On EightStage the other of two guards flees, so guardmans must hold exactly two entries.
-		// When the boss dies, num stays 0 and guard 1 is told to run away.
+		// When the boss dies, guardIndex stays 0 and guard 1 is told to run away.
 		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.EightStage)
 		{
-			GlobalInfo.GameObjectExtension.SendFSMEvent(this.guardmans[1 - num].transform.parent.gameObject, "AIFSM", "toRunaway");
+			GlobalInfo.GameObjectExtension.SendFSMEvent(this.guardmans[1 - guardIndex].transform.parent.gameObject, "AIFSM", "toRunaway");
 			// The boss is matched by its root name, and guards by their parent name. Only the
 			// listed stages subtract a boss kill.
-			if (b == this.boss.transform.root.name)
+			if (name == this.boss.transform.root.name)
 			{
 				GlobalInfo.MainGameInfo.LeftEnemy--;
 			}
 		}
-		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.NinethStage && b == this.boss.transform.root.name)
+		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.NinethStage && name == this.boss.transform.root.name)
 		{
 			GlobalInfo.MainGameInfo.LeftEnemy--;
 		}
-		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.tenthStage && b == this.boss.transform.root.name)
+		if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.tenthStage && name == this.boss.transform.root.name)
 		{
 			GlobalInfo.MainGameInfo.LeftEnemy--;
 		}
@@ -304,12 +304,12 @@ public class MissionEightManage : MonoBehaviour
 		{
 			// Starting from true, one guard that was not shot the headshot way turns a win into
 			// success_cleared instead of success_allEnemyheadshot.
-			bool flag = true;
+			bool allHeadshot = true;
 			for (int i = 0; i < this.guardmans.Length; i++)
 			{
-				flag &= this.guardmansDeadState[i];
+				allHeadshot &= this.guardmansDeadState[i];
 			}
-			if (flag)
+			if (allHeadshot)
 			{
 				this.processGame((int)GlobalInfo.MissionEndState.success_allEnemyheadshot);
 			}
@@ -328,14 +328,14 @@ public class MissionEightManage : MonoBehaviour
 	public void FinishCommand(GameObject terror)
 	{
 		int curcommandNO = terror.GetComponent<TerrorBehaviour>().getCurcommandNO();
-		int num = terror.GetComponent<TerrorBehaviour>().getCurpathNO();
-		int i = 0;
-		int num2 = UnityEngine.Random.Range(0, 2);
-		GlobalInfo.AICommand info = default(GlobalInfo.AICommand);
+		int curpathNO = terror.GetComponent<TerrorBehaviour>().getCurpathNO();
+		int randomPath = 0;
+		int randomtrans = UnityEngine.Random.Range(0, 2);
+		GlobalInfo.AICommand info = new GlobalInfo.AICommand();
 		if (curcommandNO == (int)GlobalInfo.CommandType.MOVE_TO_PATH)
 		{
-			i = UnityEngine.Random.Range(0, 2);
-			if (i == 0)
+			randomPath = UnityEngine.Random.Range(0, 2);
+			if (randomPath == 0)
 			{
 				info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 				info.commandNo = (int)GlobalInfo.CommandType.DOUNTIL_FINDENEMY;
@@ -358,13 +358,13 @@ public class MissionEightManage : MonoBehaviour
 		{
 			// This draws from 0–3 until the result differs from the current path. The result is
 			// not used by the switch that follows.
-			for (i = UnityEngine.Random.Range(0, 4); num == i; i = UnityEngine.Random.Range(0, 4))
+			for (randomPath = UnityEngine.Random.Range(0, 4); curpathNO == randomPath; randomPath = UnityEngine.Random.Range(0, 4))
 			{
 			}
-			switch (num)
+			switch (curpathNO)
 			{
 			case 0:
-				if (num2 == 0)
+				if (randomtrans == 0)
 				{
 					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 2;
@@ -377,7 +377,7 @@ public class MissionEightManage : MonoBehaviour
 				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
 				break;
 			case 1:
-				if (num2 == 0)
+				if (randomtrans == 0)
 				{
 					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 2;
@@ -390,7 +390,7 @@ public class MissionEightManage : MonoBehaviour
 				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
 				break;
 			case 2:
-				if (num2 == 0)
+				if (randomtrans == 0)
 				{
 					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 3;
@@ -403,7 +403,7 @@ public class MissionEightManage : MonoBehaviour
 				terror.SendMessage("doCommand", info, SendMessageOptions.DontRequireReceiver);
 				break;
 			case 3:
-				if (num2 == 0)
+				if (randomtrans == 0)
 				{
 					info.pathType = (int)GlobalInfo.PathType.PATROL_PATH;
 					info.pathNo = 2;
@@ -431,7 +431,6 @@ public class MissionEightManage : MonoBehaviour
 			this.processGame((int)GlobalInfo.MissionEndState.runoutammo);
 			this.notupdate = true;
 		}
-		yield break;
 	}
 
 	/// <summary>
@@ -454,7 +453,7 @@ public class MissionEightManage : MonoBehaviour
 		{
 			this.boss.GetComponent<BossBehaviour>().enabled = false;
 		}
-		string text = string.Empty;
+		string output = string.Empty;
 		if (this.player)
 		{
 			this.player.GetComponent<FPSInputController>().enabled = false;
@@ -464,13 +463,13 @@ public class MissionEightManage : MonoBehaviour
 		switch (missionEndState)
 		{
 		case GlobalInfo.MissionEndState.fail_NotAllEnemyHeadshot:
-			text = "Head Shots Missed";
+			output = "Head Shots Missed";
 			this.topButtons.SetActive(false);
 			this.levelFail.SetActive(true);
 			AdmobAd.Instance().LoadInterstitialAd(false);
 			break;
 		case GlobalInfo.MissionEndState.fail_playerdead:
-			text = "Failed";
+			output = "Failed";
 			this.boss.transform.parent.gameObject.SetActive(false);
 			for (int i = 0; i < this.guardmans.Length; i++)
 			{
@@ -481,28 +480,28 @@ public class MissionEightManage : MonoBehaviour
 			AdmobAd.Instance().LoadInterstitialAd(false);
 			break;
 		case GlobalInfo.MissionEndState.fail_enemyEscaped:
-			text = "Enemy Escaped!";
-			this.appendixfail.text = text;
+			output = "Enemy Escaped!";
+			this.appendixfail.text = output;
 			this.topButtons.SetActive(false);
 			this.levelFail.SetActive(true);
 			this.boss.GetComponent<BossBehaviour>().enabled = false;
-			for (int j = 0; j < this.guardmans.Length; j++)
+			for (int i = 0; i < this.guardmans.Length; i++)
 			{
-				this.guardmans[j].transform.parent.gameObject.SetActive(false);
+				this.guardmans[i].transform.parent.gameObject.SetActive(false);
 			}
 			AdmobAd.Instance().LoadInterstitialAd(false);
 			break;
 		case GlobalInfo.MissionEndState.fail_killhostage:
-			text = "Civilain have died";
+			output = "Civilain have died";
 			break;
 		case GlobalInfo.MissionEndState.fail_hostagekillbyenemy:
-			text = "Civilain have died";
+			output = "Civilain have died";
 			break;
 		case GlobalInfo.MissionEndState.success_allEnemyheadshot:
-			text = "Excellent!\n Good job";
+			output = "Excellent!\n Good job";
 			// The clear screen appears after a 1.5-second delay through Invoke, which is called by
 			// method name. Renaming doActiveClear would break it silently.
-			base.Invoke("doActiveClear", 1.5f);
+			Invoke("doActiveClear", 1.5f);
 			if (GlobalInfo.MainGameInfo.currentLevel != GlobalInfo.GameLevel.tenthStage)
 			{
 				// PlayerPrefs.GetInt returns 0 when the key is missing. Taking the max keeps an
@@ -517,8 +516,8 @@ public class MissionEightManage : MonoBehaviour
 			}
 			break;
 		case GlobalInfo.MissionEndState.success_cleared:
-			text = "Congratulations!\n Good job";
-			base.Invoke("doActiveClear", 1.5f);
+			output = "Congratulations!\n Good job";
+			Invoke("doActiveClear", 1.5f);
 			if (GlobalInfo.MainGameInfo.currentLevel != GlobalInfo.GameLevel.tenthStage)
 			{
 				PlayerPrefs.SetInt("MaxLevel", Mathf.Max(PlayerPrefs.GetInt("MaxLevel"), (int)(GlobalInfo.MainGameInfo.currentLevel + 1)));
@@ -531,29 +530,29 @@ public class MissionEightManage : MonoBehaviour
 			}
 			break;
 		case GlobalInfo.MissionEndState.time_over:
-			text = "Time Over";
+			output = "Time Over";
 			this.boss.transform.parent.gameObject.SetActive(false);
-			for (int k = 0; k < this.guardmans.Length; k++)
+			for (int i = 0; i < this.guardmans.Length; i++)
 			{
 				// Here the guard objects are deactivated, while the other cases deactivate their
 				// parents.
-				this.guardmans[k].SetActive(false);
+				this.guardmans[i].SetActive(false);
 			}
-			this.appendixfail.text = text;
+			this.appendixfail.text = output;
 			this.topButtons.SetActive(false);
 			this.levelFail.SetActive(true);
 			AdmobAd.Instance().LoadInterstitialAd(false);
 			break;
 		case GlobalInfo.MissionEndState.runoutammo:
-			text = "Out of Ammo";
+			output = "Out of Ammo";
 			this.boss.transform.parent.gameObject.SetActive(false);
-			for (int l = 0; l < this.guardmans.Length; l++)
+			for (int i = 0; i < this.guardmans.Length; i++)
 			{
-				this.guardmans[l].transform.parent.gameObject.SetActive(false);
+				this.guardmans[i].transform.parent.gameObject.SetActive(false);
 			}
 			if (this.GetComponent<DisableObjects>())
 			{
-				text = "Failed";
+				output = "Failed";
 				this.GetComponent<DisableObjects>().enabled = true;
 			}
 			this.topButtons.SetActive(false);
@@ -561,8 +560,8 @@ public class MissionEightManage : MonoBehaviour
 			AdmobAd.Instance().LoadInterstitialAd(false);
 			break;
 		}
-		this.appendixsuccess.text = text;
-		this.appendixfail.text = text;
+		this.appendixsuccess.text = output;
+		this.appendixfail.text = output;
 		this.pausebutton.SetActive(false);
 		GlobalInfo.MainGameInfo.missionend = true;
 	}
