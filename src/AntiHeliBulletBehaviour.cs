@@ -28,7 +28,7 @@ public class AntiHeliBulletBehaviour : MonoBehaviour {
 		{
 			col.gameObject.SendMessage("OnDamage", 0.15f, SendMessageOptions.DontRequireReceiver);
 				
-			GameObject sp = (GameObject)Instantiate(spark, transform.position, Quaternion.identity);
+			Instantiate(spark, transform.position, Quaternion.identity);
 
 			Destroy(gameObject);
 		}

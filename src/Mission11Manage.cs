@@ -384,13 +384,13 @@ public class Mission11Manage : MonoBehaviour
             boss.GetComponent<BossBehaviour>().enabled = false;
         }
         AlarmObject.SetActive(false);
-        string appendixstring = System.String.Empty;
+        string appendixstring = string.Empty;
 
         if (player)
         {
             player.GetComponent<FPSInputController>().enabled = false;
-            player.GetComponent<TouchController>().enabled = false; ;
-            player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false); ;
+            player.GetComponent<TouchController>().enabled = false;
+            player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false);
         }
         switch (endState)
         {
@@ -534,7 +534,7 @@ public class Mission11Manage : MonoBehaviour
         Time.timeScale = 1.0f;
         // The battle scene is reloaded and its Start reads this new level to set the limits. This
         // relies on the next enum value being the following level.
-        GlobalInfo.MainGameInfo.currentLevel = (GlobalInfo.GameLevel)((int)GlobalInfo.MainGameInfo.currentLevel + 1);
+        GlobalInfo.MainGameInfo.currentLevel++;
         Application.LoadLevel((int)GlobalInfo.PublicGameLevel.battlelevel);
         AudioListener.pause = false;
     }

@@ -311,14 +311,14 @@ public class Mission1Manage : MonoBehaviour
 				boss.transform.parent.gameObject.SetActive(false);
 				topButtons.SetActive(false);
 				levelFail.SetActive(true);
-				((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+				AdmobAd.Instance().LoadInterstitialAd(false);
 				break;
 			case GlobalInfo.MissionEndState.fail_enemyEscaped:
 				output="Enemy Escaped!";
 			appendixfail.text=output;
 				topButtons.SetActive(false);
 				levelFail.SetActive(true);
-				((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+				AdmobAd.Instance().LoadInterstitialAd(false);
 				break;
 			case GlobalInfo.MissionEndState.fail_killhostage:
 				output="Civilain have died";
@@ -387,7 +387,7 @@ public class Mission1Manage : MonoBehaviour
 		// Freezing time also freezes the countdown and the delayed Invoke calls.
 		Time.timeScale=0.0f;
 		boss.GetComponent<BossBehaviour>().enabled=false;
-		((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+		AdmobAd.Instance().LoadInterstitialAd(false);
 	}
 	
 	public void resumebuttonreleased()
@@ -410,7 +410,7 @@ public class Mission1Manage : MonoBehaviour
 		Time.timeScale=1.0f;
 		// Moves to the next level and reloads the mission scene, which reads currentLevel on
 		// start.
-		GlobalInfo.MainGameInfo.currentLevel=(GlobalInfo.GameLevel)(++GlobalInfo.MainGameInfo.currentLevel);
+		GlobalInfo.MainGameInfo.currentLevel++;
 		Application.LoadLevel(2);
 		AudioListener.pause=false;
 	}		
@@ -419,6 +419,6 @@ public class Mission1Manage : MonoBehaviour
 		topButtons.SetActive(false);
 		levelClear.SetActive(true);
 		boss.transform.parent.gameObject.SetActive(false);
-		((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+		AdmobAd.Instance().LoadInterstitialAd(false);
 	}
 }

@@ -185,7 +185,7 @@ public class Mission2Manage : MonoBehaviour
 	public void nextbuttonreleased()
 	{
 		Time.timeScale=1.0f;
-		GlobalInfo.MainGameInfo.currentLevel=(GlobalInfo.GameLevel)(++GlobalInfo.MainGameInfo.currentLevel);
+		GlobalInfo.MainGameInfo.currentLevel++;
 		Application.LoadLevel(2);
 		AudioListener.pause=false;
 	}	
@@ -326,14 +326,14 @@ public class Mission2Manage : MonoBehaviour
 				guardmans[0].SetActive(false);
 				topButtons.SetActive(false);
 				levelFail.SetActive(true);
-				((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+				AdmobAd.Instance().LoadInterstitialAd(false);
 				break;
 			case GlobalInfo.MissionEndState.fail_enemyEscaped:
 				output="Enemy Escaped!";
 			appendixfail.text=output;
 				topButtons.SetActive(false);
 				levelFail.SetActive(true);
-				((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+				AdmobAd.Instance().LoadInterstitialAd(false);
 				break;
 			case GlobalInfo.MissionEndState.fail_killhostage:
 				output="Civilain have died";
@@ -361,7 +361,7 @@ public class Mission2Manage : MonoBehaviour
 				appendixfail.text=output;
 				topButtons.SetActive(false);
 				levelFail.SetActive(true);
-				((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+				AdmobAd.Instance().LoadInterstitialAd(false);
 				break;
 			case GlobalInfo.MissionEndState.runoutammo:
 				output="Out of Ammo";
@@ -373,7 +373,7 @@ public class Mission2Manage : MonoBehaviour
 				}
 				topButtons.SetActive(false);
 				levelFail.SetActive(true);
-				((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+				AdmobAd.Instance().LoadInterstitialAd(false);
 				break;
 			default:
 			break;
@@ -398,7 +398,7 @@ public class Mission2Manage : MonoBehaviour
 		player.GetComponent<GunHanddle>().CurrentGun.gameObject.SetActive(false);
 		Time.timeScale=0.0f;
 		boss.GetComponent<BossBehaviour>().enabled=false;
-		((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+		AdmobAd.Instance().LoadInterstitialAd(false);
 	}
 	
 	//使用者打死所有敵人但沒爆頭成功的時候呼叫
@@ -447,7 +447,7 @@ public class Mission2Manage : MonoBehaviour
 		topButtons.SetActive(false);
 		levelClear.SetActive(true);
 		boss.transform.parent.gameObject.SetActive(false);
-		((AdmobAd)AdmobAd.Instance()).LoadInterstitialAd(false);
+		AdmobAd.Instance().LoadInterstitialAd(false);
 	}
 		
 }

@@ -529,7 +529,7 @@ public class Mission5Manage : MonoBehaviour
     public void nextbuttonreleased()
     {
         // Advances the level first so the scene loaded at index 2 reads the new currentLevel.
-        GlobalInfo.MainGameInfo.currentLevel = (GlobalInfo.GameLevel)((int)GlobalInfo.MainGameInfo.currentLevel + 1);
+        GlobalInfo.MainGameInfo.currentLevel++;
         Application.LoadLevel(2);
         AudioListener.pause = false;
         Time.timeScale = 1f;

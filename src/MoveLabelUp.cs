@@ -19,7 +19,7 @@ public class MoveLabelUp : MonoBehaviour
 
 	private void Update()
 	{
-		base.transform.position += Vector3.up * 0.03f * Time.deltaTime;
+		transform.position += Vector3.up * 0.03f * Time.deltaTime;
 		// firstflag enables the sprite only once.
 		if (Time.time > this.firsttime + 5f && this.firstflag)
 		{

@@ -54,8 +54,7 @@ public class SoldierBehaviour : MonoBehaviour {
 			// While a shot sequence runs the soldier stops walking and only turns to face the
 			// target on the horizontal plane.
 			if (shootingActionFlag) {
-				Vector3 temp=new Vector3(target.position.x,transform.position.y, target.position.z);
-				transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(temp-transform.position), Time.deltaTime*10f);
+				transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(horizonalTarget-transform.position), Time.deltaTime*10f);
 				return;
 			}
 			transform.Translate (transform.forward*Time.deltaTime*30f, Space.World);
@@ -66,8 +65,7 @@ public class SoldierBehaviour : MonoBehaviour {
 				bool flag=wayPoints.Length<2;
 				while(!flag)
 				{
-					int temp=0;
-					temp=Random.Range (0, wayPoints.Length);
+					int temp=Random.Range (0, wayPoints.Length);
 					if(temp==currentIndex)
 					{
 						flag=false;
@@ -122,14 +120,14 @@ public class SoldierBehaviour : MonoBehaviour {
 		if( health <= 0 )
 		{
 			health=0;
-			GameObject bloodObj= (GameObject)Instantiate(blood_prefab,transform.position+new Vector3(0,4,0), Quaternion.identity );
+			Instantiate(blood_prefab,transform.position+new Vector3(0,4,0), Quaternion.identity );
 			// Even or odd whole seconds of game time choose the front or back death body.
 			if((int)(Time.time)%2==0)
 			{
-			GameObject die=(GameObject)Instantiate(frontDie,transform.position,Quaternion.identity);
+			Instantiate(frontDie,transform.position,Quaternion.identity);
 			}else
 			{
-				GameObject die=(GameObject)Instantiate(backDie,transform.position,Quaternion.identity);
+				Instantiate(backDie,transform.position,Quaternion.identity);
 			}
 			
 			Destroy(this.gameObject);
@@ -150,7 +148,7 @@ public class SoldierBehaviour : MonoBehaviour {
 		animation.CrossFade("HoldingWeapon");
 		if(inRange)
 		{
-			GameObject gToAMissile = (GameObject)Instantiate(groundToAirMissile,shotPos.transform.position, shotPos.transform.rotation);
+			Instantiate(groundToAirMissile,shotPos.transform.position, shotPos.transform.rotation);
 		}
 		
 		yield return new WaitForSeconds(shotPeriod);
@@ -165,7 +163,7 @@ public class SoldierBehaviour : MonoBehaviour {
 	}
 	IEnumerator IdleShootAction()
 	{		
-		GameObject gToAMissile = (GameObject)Instantiate(groundToAirMissile,shotPos.transform.position, shotPos.transform.rotation);
+		Instantiate(groundToAirMissile,shotPos.transform.position, shotPos.transform.rotation);
 		yield return new WaitForEndOfFrame();
 	}
 }

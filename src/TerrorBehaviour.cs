@@ -384,7 +384,7 @@ public class TerrorBehaviour : MonoBehaviour {
 			
 		// goBack uses the runaway path list and then behaves as a hide path at its end.
 		SetWaypoints(command.pathNo, GlobalInfo.TPathType.Runaway);
-			currentPathType=(int)GlobalInfo.TPathType.Hide;
+			currentPathType=GlobalInfo.TPathType.Hide;
 			animation.CrossFade("Walk");
 			StartCoroutine("movealongPathandTakeAction");
 		}
