@@ -3,7 +3,7 @@ using UnityEngine;
 public class EreaseText : MonoBehaviour
 {
 	float curtime;
-	bool flag = true;
+	bool waitingForText = true;
 
 	// Use this for initialization
 	void Start ()
@@ -16,16 +16,16 @@ public class EreaseText : MonoBehaviour
 	{
 		// The timer starts on the first frame text appears; the text is cleared about one second
 		// later.
-		if( flag && guiText.text != string.Empty)
+		if( waitingForText && guiText.text != string.Empty)
 		{
 			curtime = Time.time;
-			flag = false;
+			waitingForText = false;
 		}
 
 		if (curtime + 1 < Time.time) 
 		{
 			guiText.text = string.Empty;
-			flag = true;
+			waitingForText = true;
 		}
 	}
 }

@@ -22,7 +22,7 @@ public class Mission11Manage : MonoBehaviour
     public GameObject MissionBriefUI;
     public GameObject player;
     private float currenttime;
-    private bool flag = false;
+    private bool playStarted = false;
     private bool notupdate = false;
     public GameObject levelClear;
     public GameObject levelFail;
@@ -137,7 +137,7 @@ public class Mission11Manage : MonoBehaviour
         }
         levelui.SetActive(true);
         pausebutton.SetActive(true);
-        flag = true;
+        playStarted = true;
         if (GlobalInfo.MainGameInfo.currentLevel == GlobalInfo.GameLevel.tweleveStage)
         {
             boss.transform.parent.GetComponent<PlayMakerFSM>().SendEvent("SetActionStart");
@@ -222,8 +222,8 @@ public class Mission11Manage : MonoBehaviour
             return;
         }
         // If the play button has not been pressed within 25 seconds of Start, the mission starts
-        // on its own. Setting flag in playbuttonrelease stops this from running again.
-        if (!flag && Time.time - curtime > 25.0f)
+        // on its own. Setting playStarted in playbuttonrelease stops this from running again.
+        if (!playStarted && Time.time - curtime > 25.0f)
         {
             playbuttonrelease();
         }
@@ -368,8 +368,8 @@ public class Mission11Manage : MonoBehaviour
 
     public void processGame(int msendstate)
     {
-        // Only the first end state counts. Update keeps calling this every frame while LeftEnemy
-        // is 0, and each later call returns here because missionend is set at the end.
+        // Only the first end state counts. Each later call returns here because missionend is set
+        // at the end.
         if (GlobalInfo.MainGameInfo.missionend)
         {
             return;

@@ -34,7 +34,7 @@ public class Mission1Manage : MonoBehaviour
 	public GameObject MissionBriefUI;
 	public GameObject player;
 	private float currenttime;
-	private bool flag;
+	private bool playStarted;
 	private bool notupdate;
 	public GameObject levelClear;
 	public GameObject levelFail;
@@ -99,7 +99,7 @@ public class Mission1Manage : MonoBehaviour
 		{	actioncar.SetActive(true);}
 		levelui.SetActive(true);
 		pausebutton.SetActive(true);
-		flag=true;
+		playStarted=true;
 	}
 
 	//使用者打死所有敵人但沒爆頭成功的時候呼叫

@@ -33,7 +33,7 @@ public class Mission2Manage : MonoBehaviour
 	public GameObject MissionBriefUI;
 	public GameObject player;
 	private float currenttime;
-	private bool flag;
+	private bool playStarted;
 	private bool notupdate;
 	public GameObject levelClear;
 	public GameObject levelFail;
@@ -114,7 +114,7 @@ public class Mission2Manage : MonoBehaviour
 		boss.transform.rotation = guardsmansfirstpos[0].rotation;
 		levelui.SetActive(true);
 		pausebutton.SetActive(true);
-		flag = true;
+		playStarted = true;
 	}
 	
 	public void DeadResult(GlobalInfo.DeadEnemyResult res)

@@ -34,7 +34,7 @@ public class Mission3Manage : MonoBehaviour {
 	public GameObject player;
 	
 	float currenttime;
-	bool flag;
+	bool playStarted;
 	bool notupdate;
 
 	public GameObject levelClear;
@@ -68,10 +68,10 @@ public class Mission3Manage : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		int num = guardmans.Length;
-		guardmansAliveState = new bool[num];
-		guardmansDeadState = new bool[num];
-		guardnames = new string[num];	
+		int length = guardmans.Length;
+		guardmansAliveState = new bool[length];
+		guardmansDeadState = new bool[length];
+		guardnames = new string[length];	
 	
 		for(int i=0; i<guardmans.Length; i++){
 			guardnames[i] = guardmans[i].transform.parent.name;
@@ -131,7 +131,7 @@ public class Mission3Manage : MonoBehaviour {
 		boss.GetComponent<navMove>().SetPath(solpaths[2]);
 		levelui.SetActive(true);
 		pausebutton.SetActive(true);
-		flag = true;
+		playStarted = true;
 	}
 	
 	public void DeadResult(GlobalInfo.DeadEnemyResult res){
@@ -141,13 +141,13 @@ public class Mission3Manage : MonoBehaviour {
 			return;
 		
 		string name = res.name;
-		bool flag = res.shootstate;
+		bool shootstate = res.shootstate;
 		
 		for(int i=0; i<guardmans.Length; i++){
 			// Guards are matched by their parent object's name, cached in Start. A boss report
 			// matches no guard, so it does not change LeftEnemy.
 			if(name==guardnames[i]){
-				guardmansDeadState[i] = flag;
+				guardmansDeadState[i] = shootstate;
 				guardmansAliveState[i] = false;
 				MainGameInfo.LeftEnemy--;
 				break;

@@ -38,7 +38,7 @@ public class Mission4Manage : MonoBehaviour {
 	public GameObject player;
 	
 	float currenttime;
-	bool flag;
+	bool playStarted;
 	bool notupdate;
 	
 	public GameObject levelClear;
@@ -72,10 +72,10 @@ public class Mission4Manage : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		int num = guardmans.Length;
-		guardmansAliveState = new bool[num];
-		guardmansDeadState = new bool[num];
-		guardnames = new string[num];	
+		int length = guardmans.Length;
+		guardmansAliveState = new bool[length];
+		guardmansDeadState = new bool[length];
+		guardnames = new string[length];	
 		
 		for(int i=0; i<guardmans.Length; i++){
 			guardnames[i] = guardmans[i].transform.parent.name;
@@ -133,7 +133,7 @@ public class Mission4Manage : MonoBehaviour {
 
 		levelui.SetActive(true);
 		pausebutton.SetActive(true);
-		flag = true;
+		playStarted = true;
 	}
 	
 	public void DeadResult(GlobalInfo.DeadEnemyResult res){
@@ -143,13 +143,13 @@ public class Mission4Manage : MonoBehaviour {
 			return;
 		
 		string name = res.name;
-		bool flag = res.shootstate;
+		bool shootstate = res.shootstate;
 		
 		for(int i=0; i<guardmans.Length; i++){
 			if(name==guardnames[i]){
 				// shootstate is stored per guard. Update treats it as the headshot flag when
 				// deciding the result.
-				guardmansDeadState[i] = flag;
+				guardmansDeadState[i] = shootstate;
 				guardmansAliveState[i] = false;
 				MainGameInfo.LeftEnemy--;
 				break;
@@ -192,10 +192,10 @@ public class Mission4Manage : MonoBehaviour {
 		if( MainGameInfo.LeftEnemy == 0){
 			// The result is a success only if all three guards have shootstate true. A single
 			// false gives fail_NotAllEnemyHeadshot.
-			bool allzombieflag = true;
+			bool allHeadshot = true;
 			for(int i=0; i<3; i++)
-				allzombieflag &= guardmansDeadState[i];
-			if(allzombieflag){
+				allHeadshot &= guardmansDeadState[i];
+			if(allHeadshot){
 				processGame((int)MissionEndState.success_allEnemyheadshot);
 			}
 			else{

@@ -26,7 +26,7 @@ public class Mission5Manage : MonoBehaviour
     public GameObject MissionBriefUI;
     public GameObject player;
     private float currenttime;
-    private bool flag;
+    private bool playStarted;
     private bool notupdate;
     public GameObject levelClear;
     public GameObject levelFail;
@@ -130,7 +130,7 @@ public class Mission5Manage : MonoBehaviour
         {
             this.AIactionStart();
         }
-        this.flag = true;
+        this.playStarted = true;
     }
 
     public void DeadResult(GlobalInfo.DeadEnemyResult res)

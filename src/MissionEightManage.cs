@@ -56,7 +56,7 @@ public class MissionEightManage : MonoBehaviour
 
 	private float currenttime;
 
-	private bool flag;
+	private bool playStarted;
 
 	private bool notupdate;
 
@@ -210,7 +210,7 @@ public class MissionEightManage : MonoBehaviour
 			}
 			this.boss.GetComponent<navMove>().Pause();
 		}
-		this.flag = true;
+		this.playStarted = true;
 	}
 
 	/// <summary>

@@ -26,7 +26,7 @@ public class MultiMissionManager : MonoBehaviour {
 	public GameObject player;
 	
 	private float currenttime=0;
-	private bool flag=false;
+	private bool playStarted=false;
 	private bool notupdate=false;
 	public GameObject levelClear;
 	public GameObject levelFail;
@@ -264,7 +264,7 @@ public class MultiMissionManager : MonoBehaviour {
 		}
 		levelui.SetActive(true);
 		pausebutton.SetActive(true);
-		flag=true;
+		playStarted=true;
 		
 		if(GlobalInfo.MainGameInfo.currentLevel==GlobalInfo.GameLevel.thirtheenStage)
 		{
@@ -319,12 +319,12 @@ public class MultiMissionManager : MonoBehaviour {
 		AlarmObject.SetActive(true);
 		for(int i=0;i<guardmans.Length;i++)
 		{
-			var RandomGuard=GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(guardmans[i].gameObject,"AIFSM");
+			var aifsm=GlobalInfo.GameObjectExtension.GetPlayMakerFsmByName(guardmans[i].gameObject,"AIFSM");
 			// Guards in fourteenStage and seventeenStage are not sent SetActionStart.
 			if(GlobalInfo.MainGameInfo.currentLevel!=GlobalInfo.GameLevel.fourteenStage && 
 			   GlobalInfo.MainGameInfo.currentLevel!=GlobalInfo.GameLevel.seventeenStage)
 			{
-				RandomGuard.SendEvent("SetActionStart");
+				aifsm.SendEvent("SetActionStart");
 			}
 			
 		}
@@ -393,8 +393,8 @@ public class MultiMissionManager : MonoBehaviour {
 	
 	public void FinishCommand(GameObject terror)
 	{
-		int behaviorType=terror.GetComponent<TerrorBehaviour>().getCurcommandNO();
-		int pathType=terror.GetComponent<TerrorBehaviour>().getCurpathNO();
+		int commandNo=terror.GetComponent<TerrorBehaviour>().getCurcommandNO();
+		int pathNo=terror.GetComponent<TerrorBehaviour>().getCurpathNO();
 		
 		
 		// Random.Range with ints excludes the maximum, so left_right and random are each 0 or 1
@@ -403,7 +403,7 @@ public class MultiMissionManager : MonoBehaviour {
 		int left_right=Random.Range(0,2);
 		
 		GlobalInfo.AICommand aiCommand=new GlobalInfo.AICommand();
-		switch (behaviorType)
+		switch (commandNo)
 		{
 		case (int)GlobalInfo.CommandType.MOVE_TO_PATH:
 			random=Random.Range(0,2);
@@ -427,20 +427,20 @@ public class MultiMissionManager : MonoBehaviour {
 			break;
 		}
 		
-		// A behaviorType of 0 has already received its command above. Any pathType outside 0 to 3
+		// A commandNo of 0 has already received its command above. Any pathNo outside 0 to 3
 		// below sends no command.
-		if(behaviorType == (int)GlobalInfo.CommandType.MOVE_TO_PATH)
+		if(commandNo == (int)GlobalInfo.CommandType.MOVE_TO_PATH)
 		{
 			return;
 		}
 		
 		random=Random.Range(0,4);
-		while(pathType==random)
+		while(pathNo==random)
 		{
 			random=Random.Range(0,4);
 		}
 		
-		switch(pathType)
+		switch(pathNo)
 		{
 		case 0://cross01 rotateFL01-R
 			if(left_right==0)

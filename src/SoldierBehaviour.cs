@@ -62,16 +62,16 @@ public class SoldierBehaviour : MonoBehaviour {
 			// a single waypoint is kept.
 			if (Vector3.Distance (transform.position, nextTarget) < 30f) {
 				
-				bool flag=wayPoints.Length<2;
-				while(!flag)
+				bool picked=wayPoints.Length<2;
+				while(!picked)
 				{
-					int temp=Random.Range (0, wayPoints.Length);
-					if(temp==currentIndex)
+					int index=Random.Range (0, wayPoints.Length);
+					if(index==currentIndex)
 					{
-						flag=false;
+						picked=false;
 					}else
-						flag=true;
-					currentIndex=temp;
+						picked=true;
+					currentIndex=index;
 				}
 				shootingActionFlag=true;
 				StartCoroutine( ShootinAction());

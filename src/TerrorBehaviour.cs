@@ -146,7 +146,7 @@ public class TerrorBehaviour : MonoBehaviour {
 		attackTime=Time.time;
 		// The target position is captured once, so aiming follows where the target stood when the
 		// attack began.
-		Vector3 temp = new Vector3 (target.position.x, target.position.y, target.position.z);
+		Vector3 targetPos = target.position;
 		Vector3 lookatvector=Vector3.zero;
 		float distance = 0;
 		float angle=0;
@@ -178,7 +178,7 @@ public class TerrorBehaviour : MonoBehaviour {
 				}
 			if(stopAttack)break;
 
-				distance=Vector3.Distance(temp,transform.position);	
+				distance=Vector3.Distance(targetPos,transform.position);	
 				// A mission time of zero ends the attack without notifying the manager.
 				if(GlobalInfo.MainGameInfo.missiontime==0)
 					break;
@@ -226,7 +226,7 @@ public class TerrorBehaviour : MonoBehaviour {
 												crouchFirstTime = true;
 
 										}
-									lookatvector=temp-shotPos.position;
+									lookatvector=targetPos-shotPos.position;
 										// Firing starts only once the aim is within half a degree
 										// of the target direction.
 										if (Vector3.Angle(lookatvector,transform.forward)<0.5f) {
