@@ -175,8 +175,8 @@ public class Mission3Manage : MonoBehaviour {
 			}else{
 				// The label shows whole seconds, truncated. For example, 49.7 seconds left is
 				// shown as 49.
-				int temp = (int)leftmissiontime;
-				Utime.text = temp.ToString();
+				int lefttime = (int)leftmissiontime;
+				Utime.text = lefttime.ToString();
 				leftmissiontime -= Time.deltaTime;
 				if(leftmissiontime <=0){
 					processGame((int)MissionEndState.time_over);

@@ -176,8 +176,8 @@ public class Mission4Manage : MonoBehaviour {
 			}else{
 				// The label shows whole seconds, truncated. For example, 12.9 seconds left is
 				// shown as 12.
-				int temp = (int)leftmissiontime;
-				Utime.text = temp.ToString();
+				int lefttime = (int)leftmissiontime;
+				Utime.text = lefttime.ToString();
 				leftmissiontime -= Time.deltaTime;
 				if(leftmissiontime <=0){
 					processGame((int)MissionEndState.time_over);
